@@ -1,0 +1,34 @@
+using UnityEngine;
+ 
+public class FlipCamera : MonoBehaviour
+{
+    void OnPreCull()
+    {
+        // Both matrices are reset first, so the multiply below starts from the default projection
+        // each frame rather than compounding.
+        camera.ResetWorldToCameraMatrix();
+        camera.ResetProjectionMatrix();
+        // The negative x scale mirrors the image horizontally, and that reverses triangle winding,
+        // so backface culling is inverted for this camera's render only.
+        camera.projectionMatrix *= 
+            Matrix4x4.TRS( 
+                new Vector3(0, 0,0), 
+                Quaternion.identity, 
+                new Vector3(-2,2,2));
+    }
+
+    void OnPreRender()
+    {
+        GL.SetRevertBackfacing(true);
+    }
+
+    void OnPostRender()
+    {
+        GL.SetRevertBackfacing(false);
+    }
+
+    // Update is called once per frame
+    void Update () {
+	
+	}
+}
