@@ -53,7 +53,7 @@ public class CarSwitcher : MonoBehaviour {
             Busses[i].gameObject.SetActive(i == g);
         }
 
-        FindObjectOfType<MainGame>().SetPlayer(Busses[g].GetComponent<CarControl>());
+        FindObjectOfType<MainGame>().SetPlayer(Busses[g].GetComponent<Bus>());
 
         FindObjectOfType<CameraRotateAround>().around = Busses[g].transform;
 

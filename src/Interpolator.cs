@@ -105,7 +105,7 @@ public class Interpolator {
 	/// Starts from the current value, so a retarget mid-animation continues from where it is
 	/// without a jump.
 	/// </summary>
-	public void To(float to, float time) {
+	public void To(float to, float time = 0.5f) {
 		AddToList();
 		start = value;
 		this.time = time;

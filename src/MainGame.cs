@@ -21,13 +21,13 @@ public class MainGame : MonoBehaviour
 	/// <summary>
 	/// Multiplies metres per second into km/h or mph, matching SpeedLabels by index.
 	/// </summary>
-	public static float[] SpeedConversion = { 3.6f, 5.7971015f };
+	public static float[] SpeedConversion = { 3.6f, 2.2369363f };
 
 	public static int CollectedMoney = 0;
 
 	protected string[] SpeedLabels = { "km/h", "mph" };
 
-	protected CarControl Player;
+	protected Bus Player;
 
 	protected float Miles = 0;
 
@@ -76,7 +76,7 @@ public class MainGame : MonoBehaviour
 		startTime = TimeLeft;
 	}
 
-	public void SetPlayer(CarControl player)
+	public void SetPlayer(Bus player)
 	{
 		Player = player;
 	}
@@ -178,10 +178,10 @@ public class MainGame : MonoBehaviour
 				IngameMenu.Instance.TimeStar.enabled = false;
 			}
 			
-			WheelCollider fr = Player.WheelFR.GetComponent<WheelCollider> ();
-			WheelCollider fl = Player.WheelFL.GetComponent<WheelCollider> ();
-			WheelCollider rr = Player.WheelRR.GetComponent<WheelCollider> ();
-			WheelCollider rl = Player.WheelRL.GetComponent<WheelCollider> ();
+			WheelCollider fr = Player.FrontRightWheelCollider.GetComponent<WheelCollider> ();
+			WheelCollider fl = Player.FrontLeftWheelCollider.GetComponent<WheelCollider> ();
+			WheelCollider rr = Player.RearRightWheelCollider.GetComponent<WheelCollider> ();
+			WheelCollider rl = Player.RearLeftWheelCollider.GetComponent<WheelCollider> ();
 			
 			// A jump counts once all four wheels have been off the ground for 0.25 s; it resets
 			// when any wheel touches down.

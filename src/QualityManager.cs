@@ -81,6 +81,48 @@ public partial class QualityManager : MonoBehaviour
         ChangeQuality();
     }
 
+    /// <summary>
+    /// Applies currentQuality: sub-materials by level, objects to disable, traffic-bus paint and fog.
+    /// </summary>
+    public void ChangeQuality()
+    {
+        for (int i = 0; i < Materials.Count; i++)
+        {
+            Material mat = Materials[i];
+            int best = -1;
+            for (int j = 0; j < SubMaterials[i].list.Count; j++)
+            {
+                int num = SubMaterialsNums[i].list[j];
+                if (num <= currentQuality && num > best)
+                {
+                    best = num;
+                    mat = SubMaterials[i].list[j];
+                }
+            }
+            for (int k = 0; k < Renderers[i].list.Count; k++)
+            {
+                Material[] mats = Renderers[i].list[k].sharedMaterials;
+                mats[RenderersIndex[i].list[k]] = mat;
+                Renderers[i].list[k].sharedMaterials = mats;
+            }
+        }
+        for (int q = 0; q < DisableObjects.Count; q++)
+        {
+            foreach (GameObject g in DisableObjects[q].list)
+            {
+                g.SetActive(currentQuality < q);
+            }
+        }
+        foreach (RandomBus b in Busses)
+        {
+            b.RefreshQuality();
+        }
+        if (Fog.Instance != null)
+        {
+            Fog.Instance.UpdateFog();
+        }
+    }
+
     [System.Serializable]
     public class List0
     {

@@ -5,7 +5,7 @@ using UnityEngine;
 /// steps back, wrapping at both ends.
 /// </summary>
 public class SwitchBus : MonoBehaviour {
-    public CarControl[] Busses;
+    public Bus[] Busses;
     public CameraRotateAround Around;
 
     protected int currentBus;
@@ -20,7 +20,7 @@ public class SwitchBus : MonoBehaviour {
         {
             // Input is turned off on the old bus before moving on so two buses never take input
             // together; with an empty array this throws.
-            Busses[currentBus].readUserInput = false;
+            Busses[currentBus].IsPlayer = false;
             if (currentBus == Busses.Length - 1)
             {
                 currentBus = 0;
@@ -29,12 +29,12 @@ public class SwitchBus : MonoBehaviour {
             {
                 currentBus++;
             }
-            Busses[currentBus].readUserInput = true;
+            Busses[currentBus].IsPlayer = true;
             Around.around = Busses[currentBus].transform;
         }
         if (Input.GetKeyDown(KeyCode.PageDown))
         {
-            Busses[currentBus].readUserInput = false;
+            Busses[currentBus].IsPlayer = false;
             if (currentBus == 0)
             {
                 currentBus = Busses.Length - 1;
@@ -43,7 +43,7 @@ public class SwitchBus : MonoBehaviour {
             {
                 currentBus--;
             }
-            Busses[currentBus].readUserInput = true;
+            Busses[currentBus].IsPlayer = true;
             Around.around = Busses[currentBus].transform;
         }
 	}

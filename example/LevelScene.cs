@@ -1,0 +1,6 @@
+public static class LevelScene
+{
+	public static void Build(int levelNum)
+	{
+	}
+}
