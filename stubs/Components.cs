@@ -45,6 +45,7 @@ public class MeshFilter : Component {
 public class Shader : Object {
 	static Dictionary<string, Shader> cache = new Dictionary<string, Shader>();
 	public static Shader Find(string name) {
+		if (string.IsNullOrEmpty(name)) return null;
 		if (!cache.TryGetValue(name, out Shader s)) cache[name] = s = new Shader { name = name };
 		return s;
 	}
