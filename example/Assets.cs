@@ -81,6 +81,7 @@ public static class Assets
 		s.ShaderName = "Unlit/Transparent";
 		s.FrameName = frame;
 		s.Width = s.Height = 1;
+		s.renderer.sharedMaterial = Atlas.GetShaderMaterial(s.ShaderName, "_MainTex", 0);
 		return s;
 	}
 
