@@ -38,14 +38,13 @@ public class Medal : MonoBehaviour {
 	/// </summary>
 	public static void AddMedal(string Name, int Level)
 	{
-		Tracking.Achievement(Name, Level);
-		
 		int AchievementLevel = PlayerData.GetMedal(Name);
 		
 		
 		
 		if (AchievementLevel < Level)
 		{
+			Tracking.Achievement(Name, Level);
 			// Stored before paying out, so a nested call coming back through CheckAchievements
 			// sees the new level and pays nothing twice.
 			PlayerData.SetMedal(Name, Level);
