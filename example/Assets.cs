@@ -1,4 +1,4 @@
-// What every scene shares: the bitmap font, the atlas of blank frames, the level loader, and helpers to make objects, texts, sprites and colliders.
+// What every scene shares: the bitmap font, the atlas of blank frames, the level loader, the bus, and helpers to make objects, texts, sprites, quads, clips and colliders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,12 +108,56 @@ public static class Assets
 		return loader;
 	}
 
-	static Renderer Quad(string name, Transform parent)
+	public static MeshRenderer Quad(string name, Transform parent, float x = 0, float y = 0, float z = 0)
 	{
-		GameObject go = Make(name, parent);
+		GameObject go = Make(name, parent, x, y, z);
 		go.AddComponent<MeshFilter>();
 		MeshRenderer r = go.AddComponent<MeshRenderer>();
 		r.sharedMaterial = Material(name);
 		return r;
+	}
+
+	public static AudioClip Clip(string name)
+	{
+		return new AudioClip { name = name };
+	}
+
+	public static Bus Bus(string name, Transform parent, float x, float size)
+	{
+		GameObject root = Make(name, parent, x);
+		GameObject body = Make("Body", root.transform, 0, 1.5f);
+		body.AddComponent<Rigidbody>();
+		Transform colliders = Make("CollidersBody", body.transform).transform;
+		Box(Make("Front", colliders, 0, 0, 2.5f * size), 2.5f, 3, 5 * size);
+		Box(Make("Rear", colliders, 0, 0, -2.5f * size), 2.5f, 3, 5 * size);
+		Bus bus = root.AddComponent<Bus>();
+		bus.BusModel = Quad("BusModel", root.transform, 0, 1.5f, 0).gameObject;
+		bus.BusCollider = body;
+		GameObject[] models = new GameObject[4], pivots = new GameObject[4];
+		string[] ids = { "FL", "FR", "RL", "RR" };
+		for (int i = 0; i < 4; i++)
+		{
+			float wx = i % 2 * 2.2f - 1.1f, z = (i < 2 ? 3 : -3) * size;
+			pivots[i] = Make("Pivot_" + ids[i], body.transform, wx, -1, z);
+			pivots[i].AddComponent<WheelCollider>();
+			models[i] = Quad("Wheel_" + ids[i], root.transform, wx, 0.5f, z).gameObject;
+		}
+		bus.FrontLeftWheelModel = models[0];
+		bus.FrontRightWheelModel = models[1];
+		bus.RearLeftWheelModel = models[2];
+		bus.RearRightWheelModel = models[3];
+		bus.FrontLeftWheelCollider = pivots[0];
+		bus.FrontRightWheelCollider = pivots[1];
+		bus.RearLeftWheelCollider = pivots[2];
+		bus.RearRightWheelCollider = pivots[3];
+		bus.FrontWheelSuspensionDistance = bus.RearWheelSuspensionDistance = 0.3f;
+		bus.BodyMass = 8000 * size;
+		bus.GearRatios = new[] { 4f, 4f, 2.5f, 1.6f, 1f };
+		bus.IdleRPM = 800;
+		bus.MaxRPM = 3000;
+		bus.ShiftUpRPM = 2600;
+		bus.ShiftDownRPM = 1100;
+		bus.TorqueCurve = new AnimationCurve(new Keyframe(0, 600), new Keyframe(1500, 1000), new Keyframe(3000, 800), new Keyframe(4500, 100));
+		return bus;
 	}
 }

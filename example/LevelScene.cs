@@ -21,7 +21,7 @@ public static class LevelScene
 		fog.FogStart = 60;
 		fog.FogEnd = 180;
 		Assets.Make("Light", null, 0, 30, 0).AddComponent<Light>();
-		MeshRenderer ground = Quad("Ground", null, 0, -0.5f, 0);
+		MeshRenderer ground = Assets.Quad("Ground", null, 0, -0.5f, 0);
 		Assets.Box(ground.gameObject, 400, 1, 400);
 		Material terrain = Assets.Material("Terrain");
 		ground.sharedMaterials = new[] { Assets.Material("Asphalt"), terrain };
@@ -34,21 +34,21 @@ public static class LevelScene
 		Assets.Make("ReverseHint", goal, 0, 1, -12).AddComponent<SphereCollider>().radius = 8;
 		goal.Find("ReverseHint").gameObject.AddComponent<ShowReverse>();
 
-		GameObject dollar = Quad("Dollar", null, 0, 1, 20).gameObject;
+		GameObject dollar = Assets.Quad("Dollar", null, 0, 1, 20).gameObject;
 		dollar.AddComponent<SphereCollider>();
 		dollar.AddComponent<Dollar>();
-		GameObject trophy = Quad("Trophy", null, 6, 1, 25).gameObject;
+		GameObject trophy = Assets.Quad("Trophy", null, 6, 1, 25).gameObject;
 		trophy.AddComponent<SphereCollider>();
 		trophy.AddComponent<Trophy>().alreadyMaterial = Assets.Material("TrophyTaken");
 
-		GameObject car = Quad("TrafficCar", null, -30, 0.75f, 70).gameObject;
+		GameObject car = Assets.Quad("TrafficCar", null, -30, 0.75f, 70).gameObject;
 		car.transform.rotation = Quaternion.Euler(0, 90, 0);
 		Rigidbody carBody = car.AddComponent<Rigidbody>();
 		carBody.isKinematic = true;
 		carBody.useGravity = false;
 		Assets.Box(car, 2, 1.5f, 4);
 		for (int i = 0; i < 4; i++)
-			Quad("Wheel" + i, car.transform, i % 2 * 2 - 1, -0.5f, i / 2 * 3 - 1.5f);
+			Assets.Quad("Wheel" + i, car.transform, i % 2 * 2 - 1, -0.5f, i / 2 * 3 - 1.5f);
 		AutoDriving driving = car.AddComponent<AutoDriving>();
 		driving.Speed = 10;
 		driving.Distance = 60;
@@ -63,9 +63,9 @@ public static class LevelScene
 		quality.DisableObjects = new List<QualityManager.List3>();
 		for (int i = 0; i < 9; i++)
 			quality.DisableObjects.Add(new QualityManager.List3());
-		quality.DisableObjects[1].list.Add(Quad("Trees", null, 20, 0, 30).gameObject);
-		quality.DisableObjects[2].list.Add(Quad("Grass", null, -20, 0, 30).gameObject);
-		RandomBus parked = Quad("ParkedBus", null, 12, 1.5f, 40).gameObject.AddComponent<RandomBus>();
+		quality.DisableObjects[1].list.Add(Assets.Quad("Trees", null, 20, 0, 30).gameObject);
+		quality.DisableObjects[2].list.Add(Assets.Quad("Grass", null, -20, 0, 30).gameObject);
+		RandomBus parked = Assets.Quad("ParkedBus", null, 12, 1.5f, 40).gameObject.AddComponent<RandomBus>();
 		parked.renderers = new Renderer[] { parked.renderer };
 		parked.materials = new[] { Assets.Material("ParkedRed"), Assets.Material("ParkedBlue") };
 		parked.lowMaterials = new[] { Assets.Material("ParkedRedLow"), Assets.Material("ParkedBlueLow") };
@@ -77,12 +77,12 @@ public static class LevelScene
 		Transform g = gui.transform;
 		gui.gameObject.AddComponent<AudioSource>().loop = true;
 		IngameMenu menu = gui.gameObject.AddComponent<IngameMenu>();
-		menu.SwoshInSound = Clip("SwoshIn");
-		menu.SwoshOutSound = Clip("SwoshOut");
-		menu.ClickSound = Clip("Click");
-		menu.Beep1 = Clip("Beep1");
-		menu.Beep2 = Clip("Beep2");
-		menu.CollectSound = Clip("Collect");
+		menu.SwoshInSound = Assets.Clip("SwoshIn");
+		menu.SwoshOutSound = Assets.Clip("SwoshOut");
+		menu.ClickSound = Assets.Clip("Click");
+		menu.Beep1 = Assets.Clip("Beep1");
+		menu.Beep2 = Assets.Clip("Beep2");
+		menu.CollectSound = Assets.Clip("Collect");
 
 		Transform m = Assets.Make("Menu", g, 0, 0, 30).transform;
 		m.gameObject.AddComponent<FixToSide>().MarginRight = -14;
@@ -90,53 +90,53 @@ public static class LevelScene
 		for (int i = 0; i < 7; i++)
 		{
 			int pos = i < 4 ? i : i == 6 ? 3 : i - 4;
-			Button b = Quad(buttons[i] + "Button", m, 0, 6 - 4 * pos).gameObject.AddComponent<Button>();
+			Button b = Assets.Quad(buttons[i] + "Button", m, 0, 6 - 4 * pos).gameObject.AddComponent<Button>();
 			b.Position = pos;
 			b.Visible = i != 6;
 			Assets.Box(b.gameObject, 8, 3);
-			Quad("Selected", b.transform, 0, 0, -0.1f);
+			Assets.Quad("Selected", b.transform, 0, 0, -0.1f);
 		}
 		for (int i = 0; i < 4; i++)
 		{
 			Assets.Sprite("Side" + i, m, "MainMenuBorder0.png", -2, 6 - 4 * i).gameObject.AddComponent<ButtonSide>();
-			Quad("Background" + i, m, -10, 6 - 4 * i, 1);
+			Assets.Quad("Background" + i, m, -10, 6 - 4 * i, 1);
 		}
 		Transform input = Assets.Make("InputSettings", m, -24).transform;
 		for (int i = 1; i <= 4; i++)
 		{
-			GameObject check = Quad("CheckBox" + i, input, -6, 9 - 4 * i).gameObject;
+			GameObject check = Assets.Quad("CheckBox" + i, input, -6, 9 - 4 * i).gameObject;
 			check.AddComponent<SimpleButton>();
 			Assets.Box(check, 2, 2);
-			Quad("Check", check.transform, 0, 0, -0.1f);
-			Quad("Controls" + i, input, 2, 9 - 4 * i);
+			Assets.Quad("Check", check.transform, 0, 0, -0.1f);
+			Assets.Quad("Controls" + i, input, 2, 9 - 4 * i);
 		}
 		menu.TiltInput = Assets.Make("TiltInput", input, 0, -11).transform;
 		menu.TiltInputSlider = MakeSlider("TiltSlider", menu.TiltInput, 0, 5, 45);
-		menu.LeftTilt = Quad("LeftTilt", menu.TiltInput, -3, 0).transform;
-		menu.RightTilt = Quad("RightTilt", menu.TiltInput, 14, 0).transform;
+		menu.LeftTilt = Assets.Quad("LeftTilt", menu.TiltInput, -3, 0).transform;
+		menu.RightTilt = Assets.Quad("RightTilt", menu.TiltInput, 14, 0).transform;
 		Transform sound = Assets.Make("SoundSettings", m, -24).transform;
 		MakeSlider("SoundSlider", sound, 4, 0, 1);
 		MakeSlider("MusicSlider", sound, -4, 0, 1);
 
 		Assets.Text("CollectedDollars", g, "").renderer.enabled = false;
-		Quad("FadeBackground", g, 0, 0, 40);
+		Assets.Quad("FadeBackground", g, 0, 0, 40);
 		Assets.Text("ReverseParking", g, "", 0, 8).transform.localPosition += new Vector3(0, 0, 30);
-		GameObject pause = Quad("PauseButton", g, 24, 12, 30).gameObject;
+		GameObject pause = Assets.Quad("PauseButton", g, 24, 12, 30).gameObject;
 		pause.AddComponent<SimpleButton>();
 		Assets.Box(pause, 3, 3);
 		typeof(IngameMenu).GetMethod("Search", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, null);
 
 		Transform hud = Assets.Make("HUD", g, 0, 0, 30).transform;
 		menu.Tutorials = Assets.Make("Tutorials", hud).transform;
-		menu.ThrottleTutorial = Quad("ThrottleTutorial", menu.Tutorials, 15, -8).transform;
-		menu.BrakesTutorial = Quad("BrakesTutorial", menu.Tutorials, -15, -8).transform;
-		menu.RotateSteerTutorial = Quad("RotateSteerTutorial", menu.Tutorials, 0, 0).transform;
-		menu.StickSteerTutorial = Quad("StickSteerTutorial", menu.Tutorials, -18, -8).transform;
+		menu.ThrottleTutorial = Assets.Quad("ThrottleTutorial", menu.Tutorials, 15, -8).transform;
+		menu.BrakesTutorial = Assets.Quad("BrakesTutorial", menu.Tutorials, -15, -8).transform;
+		menu.RotateSteerTutorial = Assets.Quad("RotateSteerTutorial", menu.Tutorials, 0, 0).transform;
+		menu.StickSteerTutorial = Assets.Quad("StickSteerTutorial", menu.Tutorials, -18, -8).transform;
 		menu.Tutorials.gameObject.SetActive(false);
 		menu.CountdownText = Assets.Text("Countdown", hud, "");
 		menu.CountdownText.gameObject.SetActive(false);
-		menu.HealthStar = Quad("HealthStar", hud, -20, 12);
-		menu.TimeStar = Quad("TimeStar", hud, 4, 12);
+		menu.HealthStar = Assets.Quad("HealthStar", hud, -20, 12);
+		menu.TimeStar = Assets.Quad("TimeStar", hud, 4, 12);
 		JALRAVEX_Sprite stick = Assets.Sprite("Controller", hud, "Blank.png", -20, -9);
 		stick.Width = stick.Height = 6;
 		Assets.Box(stick.gameObject, 6, 6);
@@ -154,47 +154,47 @@ public static class LevelScene
 		Transform end = Assets.Make("EndScreen", g, 0, 40, 25).transform;
 		EndScreen endScreen = end.gameObject.AddComponent<EndScreen>();
 		endScreen.ClickSound = menu.ClickSound;
-		endScreen.StarSound = Clip("Star");
+		endScreen.StarSound = Assets.Clip("Star");
 		endScreen.SwoshSound = menu.SwoshOutSound;
 		endScreen.SwoshInSound = menu.SwoshInSound;
-		endScreen.CounterSound = Clip("Counter");
+		endScreen.CounterSound = Assets.Clip("Counter");
 		Assets.Text("Dollar", end, "", 4, -4);
 		Assets.Text("Time", end, "", 4, 0);
 		for (int i = 0; i < 3; i++)
-			Quad("Star", Assets.Make("Star" + i, end, 6 * i - 6, 6).transform, 0, 0).renderer.enabled = false;
+			Assets.Quad("Star", Assets.Make("Star" + i, end, 6 * i - 6, 6).transform, 0, 0).renderer.enabled = false;
 		string[] parts = { "Good", "Bad", "TimeIcon", "DollarIcon" };
 		for (int i = 0; i < 4; i++)
-			Quad(parts[i], end, i < 2 ? 0 : -4, i < 2 ? 10 : 4 - 4 * i).enabled = false;
+			Assets.Quad(parts[i], end, i < 2 ? 0 : -4, i < 2 ? 10 : 4 - 4 * i).enabled = false;
 		foreach (string n in new[] { "MenuButton", "RestartButton", "NextButton" })
 		{
-			GameObject b = Quad(n, end, n == "MenuButton" ? -8 : n == "NextButton" ? 8 : 0, -22.18f).gameObject;
+			GameObject b = Assets.Quad(n, end, n == "MenuButton" ? -8 : n == "NextButton" ? 8 : 0, -22.18f).gameObject;
 			b.AddComponent<SimpleButton>();
 			Assets.Box(b, 6, 3);
 			b.renderer.enabled = false;
 		}
-		Assets.Text("StarsNeeded", Quad("NextButtonLocked", end.Find("NextButton"), 0, 0, -0.1f).transform, "").renderer.enabled = false;
+		Assets.Text("StarsNeeded", Assets.Quad("NextButtonLocked", end.Find("NextButton"), 0, 0, -0.1f).transform, "").renderer.enabled = false;
 
 		Medal medal = Assets.Make("Medal", g, 0, 20, 20).AddComponent<Medal>();
 		Transform md = medal.transform;
 		medal.SwoshIn = menu.SwoshInSound;
 		medal.SwoshOut = menu.SwoshOutSound;
-		medal.Bling = Clip("Bling");
-		medal.Success = Clip("Success");
-		medal.Background = Quad("MedalBackground", g, 0, 0, 22).transform;
+		medal.Bling = Assets.Clip("Bling");
+		medal.Success = Assets.Clip("Success");
+		medal.Background = Assets.Quad("MedalBackground", g, 0, 0, 22).transform;
 		medal.Background.renderer.enabled = false;
 		Assets.Box(medal.Background.gameObject, 60, 40).enabled = false;
 		foreach (string n in new[] { "Border", "Flag0", "Flag1", "Inner", "Icon" })
 			Assets.Sprite(n, md, "BronzeMedalBorder.png");
-		Quad("Ray", Assets.Make("Rays", Assets.Make("Sun", md, 0, 0, 1).transform).transform, 0, 0);
+		Assets.Quad("Ray", Assets.Make("Rays", Assets.Make("Sun", md, 0, 0, 1).transform).transform, 0, 0);
 		Assets.Make("GlowParticle", md).AddComponent<ParticleSystem>();
-		Quad("Glow", md, 0, 0, -0.5f).enabled = false;
+		Assets.Quad("Glow", md, 0, 0, -0.5f).enabled = false;
 		foreach (string n in new[] { "Title", "Description", "Money" })
 			Assets.Text(n, md, "", 0, n == "Title" ? 6 : n == "Money" ? -6 : -8).renderer.enabled = false;
-		Quad("DollarSign", md.Find("Money"), 3, 0).enabled = false;
+		Assets.Quad("DollarSign", md.Find("Money"), 3, 0).enabled = false;
 
 		TrophyDisplay trophyDisplay = Assets.Make("TrophyDisplay", g, 0, -23.8f, 29.6f).AddComponent<TrophyDisplay>();
 		trophyDisplay.Sun = Assets.Make("Sun", trophyDisplay.transform).transform;
-		trophyDisplay.SunMaterial = Quad("Rays", trophyDisplay.Sun, 0, 0, 0.5f).sharedMaterial;
+		trophyDisplay.SunMaterial = Assets.Quad("Rays", trophyDisplay.Sun, 0, 0, 0.5f).sharedMaterial;
 		trophyDisplay.Number = Assets.Text("Number", trophyDisplay.transform, "");
 		Assets.Loader(g);
 
@@ -204,68 +204,21 @@ public static class LevelScene
 
 	static GameObject MakeBus(string name, Transform parent, float size, params string[] colors)
 	{
-		GameObject root = Assets.Make(name, parent);
-		GameObject body = Assets.Make("Body", root.transform, 0, 1.5f);
-		body.AddComponent<Rigidbody>();
-		Transform colliders = Assets.Make("CollidersBody", body.transform).transform;
-		Assets.Box(Assets.Make("Front", colliders, 0, 0, 2.5f * size), 2.5f, 3, 5 * size);
-		Assets.Box(Assets.Make("Rear", colliders, 0, 0, -2.5f * size), 2.5f, 3, 5 * size);
-		Bus bus = root.AddComponent<Bus>();
-		root.AddComponent<CarColor>().colors = System.Array.ConvertAll(colors, c => Assets.Material("Bus" + c));
-		bus.BusModel = Quad("BusModel", root.transform, 0, 1.5f, 0).gameObject;
-		bus.BusCollider = body;
-		GameObject[] models = new GameObject[4], pivots = new GameObject[4];
-		string[] ids = { "FL", "FR", "RL", "RR" };
-		for (int i = 0; i < 4; i++)
-		{
-			float x = i % 2 * 2.2f - 1.1f, z = (i < 2 ? 3 : -3) * size;
-			pivots[i] = Assets.Make("Pivot_" + ids[i], body.transform, x, -1, z);
-			pivots[i].AddComponent<WheelCollider>();
-			models[i] = Quad("Wheel_" + ids[i], root.transform, x, 0.5f, z).gameObject;
-		}
-		bus.FrontLeftWheelModel = models[0];
-		bus.FrontRightWheelModel = models[1];
-		bus.RearLeftWheelModel = models[2];
-		bus.RearRightWheelModel = models[3];
-		bus.FrontLeftWheelCollider = pivots[0];
-		bus.FrontRightWheelCollider = pivots[1];
-		bus.RearLeftWheelCollider = pivots[2];
-		bus.RearRightWheelCollider = pivots[3];
-		bus.FrontWheelSuspensionDistance = bus.RearWheelSuspensionDistance = 0.3f;
-		bus.BodyMass = 8000 * size;
-		bus.GearRatios = new[] { 4f, 4f, 2.5f, 1.6f, 1f };
-		bus.IdleRPM = 800;
-		bus.MaxRPM = 3000;
-		bus.ShiftUpRPM = 2600;
-		bus.ShiftDownRPM = 1100;
-		bus.TorqueCurve = new AnimationCurve(new Keyframe(0, 600), new Keyframe(1500, 1000), new Keyframe(3000, 800), new Keyframe(4500, 100));
-		bus.EngineSounds = new[] { Clip("EngineLow"), Clip("EngineHigh") };
+		Bus bus = Assets.Bus(name, parent, 0, size);
+		bus.gameObject.AddComponent<CarColor>().colors = System.Array.ConvertAll(colors, c => Assets.Material("Bus" + c));
+		bus.EngineSounds = new[] { Assets.Clip("EngineLow"), Assets.Clip("EngineHigh") };
 		bus.EngineSoundsRPM = new float[] { 800, 2000 };
-		return root;
+		return bus.gameObject;
 	}
 
 	static Slider MakeSlider(string name, Transform parent, float y, float min, float max)
 	{
-		Slider slider = Quad(name, parent, 0, y).gameObject.AddComponent<Slider>();
+		Slider slider = Assets.Quad(name, parent, 0, y).gameObject.AddComponent<Slider>();
 		slider.MinValue = min;
 		slider.MaxValue = max;
-		GameObject thumb = Quad("Thumb", slider.transform, 0, 0, -0.1f).gameObject;
+		GameObject thumb = Assets.Quad("Thumb", slider.transform, 0, 0, -0.1f).gameObject;
 		thumb.AddComponent<SliderThumb>();
 		Assets.Box(thumb, 2, 2);
 		return slider;
-	}
-
-	static MeshRenderer Quad(string name, Transform parent, float x, float y, float z = 0)
-	{
-		GameObject go = Assets.Make(name, parent, x, y, z);
-		go.AddComponent<MeshFilter>();
-		MeshRenderer r = go.AddComponent<MeshRenderer>();
-		r.sharedMaterial = Assets.Material(name);
-		return r;
-	}
-
-	static AudioClip Clip(string name)
-	{
-		return new AudioClip { name = name };
 	}
 }

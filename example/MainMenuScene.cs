@@ -13,13 +13,13 @@ public static class MainMenuScene
 		cam.orthographicSize = 20;
 		Transform t = root.transform;
 		MainMenu mm = root.AddComponent<MainMenu>();
-		mm.SwoshInSound = Clip("SwoshIn");
-		mm.SwoshOutSound = Clip("SwoshOut");
-		mm.SwoshSound = Clip("Swosh");
-		mm.ClickSound = Clip("Click");
-		mm.BuySound = Clip("Buy");
+		mm.SwoshInSound = Assets.Clip("SwoshIn");
+		mm.SwoshOutSound = Assets.Clip("SwoshOut");
+		mm.SwoshSound = Assets.Clip("Swosh");
+		mm.ClickSound = Assets.Clip("Click");
+		mm.BuySound = Assets.Clip("Buy");
 		mm.Music = Assets.Make("Music", t).AddComponent<AudioSource>();
-		mm.Music.clip = Clip("MenuMusic");
+		mm.Music.clip = Assets.Clip("MenuMusic");
 		mm.Music.loop = true;
 
 		GameObject menu = mm.Menu = Assets.Make("Menu", t, 0, 0, 10);
@@ -127,11 +127,6 @@ public static class MainMenuScene
 		Popup(t);
 	}
 
-	static AudioClip Clip(string name)
-	{
-		return new AudioClip { name = name };
-	}
-
 	static JALRAVEX_Sprite Button(string name, Transform parent, float x, float y, float w, float h)
 	{
 		JALRAVEX_Sprite s = Assets.Sprite(name, parent, name + ".png", x, y);
@@ -217,9 +212,9 @@ public static class MainMenuScene
 		Assets.Sprite("Coin", money.transform, "Coin.png", -3, 0).renderer.enabled = false;
 		Medal medal = p.gameObject.AddComponent<Medal>();
 		medal.CanShow = true;
-		medal.SwoshIn = Clip("SwoshIn");
-		medal.SwoshOut = Clip("SwoshOut");
-		medal.Bling = Clip("Bling");
-		medal.Success = Clip("Success");
+		medal.SwoshIn = Assets.Clip("SwoshIn");
+		medal.SwoshOut = Assets.Clip("SwoshOut");
+		medal.Bling = Assets.Clip("Bling");
+		medal.Success = Assets.Clip("Success");
 	}
 }

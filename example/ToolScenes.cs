@@ -62,40 +62,9 @@ public static class TestTrackScene
 
 	static Bus MakeBus(string name, float x, bool player)
 	{
-		GameObject root = Assets.Make(name, null, x, 0, 0);
-		GameObject body = Assets.Make("Body", root.transform, 0, 1.5f, 0);
-		body.AddComponent<Rigidbody>().mass = 8000;
-		Assets.Box(body, 2.5f, 3, 10);
-		GameObject model = Assets.Make("Model", root.transform, 0, 1.5f, 0);
-		model.AddComponent<MeshRenderer>();
-		Bus bus = root.AddComponent<Bus>();
+		Bus bus = Assets.Bus(name, null, x, 1);
 		bus.IsPlayer = player;
-		bus.BusCollider = body;
-		bus.BusModel = model;
-		bus.GearRatios = new float[] { 4, 4, 2.5f, 1.6f, 1 };
-		bus.IdleRPM = 800;
-		bus.MaxRPM = 3000;
 		bus.TorqueCurve = new AnimationCurve(new Keyframe(0, 600), new Keyframe(2000, 900), new Keyframe(4000, 500));
-		bus.FrontWheelSuspensionDistance = 0.3f;
-		bus.RearWheelSuspensionDistance = 0.3f;
-		GameObject[] wheels = new GameObject[4], models = new GameObject[4];
-		string[] ends = { "FL", "FR", "RL", "RR" };
-		for (int i = 0; i < 4; i++)
-		{
-			float wx = i % 2 == 0 ? -1.1f : 1.1f, wz = i < 2 ? 3.5f : -3.5f;
-			wheels[i] = Assets.Make("Pivot_" + ends[i], body.transform, wx, -1, wz);
-			wheels[i].AddComponent<WheelCollider>();
-			models[i] = Assets.Make("Wheel_" + ends[i], model.transform, wx, -1, wz);
-			models[i].AddComponent<MeshRenderer>();
-		}
-		bus.FrontLeftWheelCollider = wheels[0];
-		bus.FrontRightWheelCollider = wheels[1];
-		bus.RearLeftWheelCollider = wheels[2];
-		bus.RearRightWheelCollider = wheels[3];
-		bus.FrontLeftWheelModel = models[0];
-		bus.FrontRightWheelModel = models[1];
-		bus.RearLeftWheelModel = models[2];
-		bus.RearRightWheelModel = models[3];
 		return bus;
 	}
 }

@@ -215,7 +215,7 @@ public struct WheelHit { public Vector3 point; public Collider collider; }
 
 public partial class WheelCollider : Collider {
 	public Vector3 center;
-	public float radius = 0.5f, suspensionDistance = 0.3f, mass = 1, motorTorque, brakeTorque, steerAngle;
+	public float radius = 0.5f, suspensionDistance = 0.3f, mass = 1, motorTorque, steerAngle;
 	public JointSpring suspensionSpring;
 	public WheelFrictionCurve forwardFriction, sidewaysFriction;
 	public bool isGrounded { get; private set; }
