@@ -119,13 +119,11 @@ public class AchievementTracker : MonoBehaviour {
 		{
 			Fast = 1;
 		}
-		
-		if (timeFactor <= 0.3f && Fast == 1)
+		else if (timeFactor <= 0.3f && Fast == 1)
 		{
 			Fast = 2;
 		}
-		
-		if (timeFactor <= 0.2f && Fast == 2)
+		else if (timeFactor <= 0.2f && Fast == 2)
 		{
 			Fast = 3;
 		}

@@ -106,6 +106,8 @@ public class LevelTests
 		Assert.Contains("text GUI/Medal/Title \"Accomplishment\"\ntext GUI/Medal/Description \"Park 10 times\"\ntext GUI/Medal/Money \"1.000\"", o);
 		Assert.Contains("int Achievement_TimesParked 1", PlayerRun.Prefs);
 		Assert.Contains("int Money 36", PlayerRun.Prefs);
+		Assert.Contains("analytics: Achievement name=Fast; level=1\n", Run("Level01", Go + Park() + "wait 2\n"));
+		Assert.Contains("analytics: Achievement name=Fast; level=2\n", Run("Level01", Go + Park() + "wait 2\n", PlayerRun.Prefs));
 	}
 
 	[Fact]
