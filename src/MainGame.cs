@@ -207,7 +207,7 @@ public class MainGame : MonoBehaviour
 			float speed = (fl.rpm + fr.rpm) / 2.0f / 60.0f * (((fl.radius + fr.radius) / 2) * 2f * Mathf.PI);
 			
 			// Distance builds up in miles whatever unit is shown.
-			Miles += speed * SpeedConversion[1] / 3600f * Time.deltaTime;
+			Miles += Mathf.Abs(speed) * SpeedConversion[1] / 3600f * Time.deltaTime;
 			
 			Speed = (int)(speed * SpeedConversion[SpeedConversionNum]);
 			

@@ -38,12 +38,13 @@ public class LevelTests
 	[Fact]
 	public void Job08_MappedKeysDriveTheBusAndTheHudShowsIt()
 	{
-		string o = Run("Level01", Map + Go + "key UpArrow down\nwheels on 300\nwait 0.3\nget Bus0 Bus.Gear\nget Bus0 Bus.EngineRPM\nget Pivot_RL WheelCollider.motorTorque\nget \"Engine sound 1\" AudioSource.volume\nshow\nkey UpArrow up\nkey LeftArrow down\nwait 0.1\nget Pivot_FL WheelCollider.steerAngle\nwheels off\nwait 0.5\nwheels on 0\nwait 0.1\nget MainGame MainGame.Jumps\n");
+		string o = Run("Level01", Map + Go + "key UpArrow down\nwheels on 300\nwait 0.3\nget Bus0 Bus.Gear\nget Bus0 Bus.EngineRPM\nget Pivot_RL WheelCollider.motorTorque\nget \"Engine sound 1\" AudioSource.volume\nshow\nkey UpArrow up\nkey LeftArrow down\nwait 0.1\nget Pivot_FL WheelCollider.steerAngle\nwheels off\nwait 0.5\nwheels on 0\nwait 0.1\nget MainGame MainGame.Jumps\nwheels on -300\nwait 1\nget MainGame MainGame.Miles\n");
 		Assert.Contains("Bus0 Bus.Gear = 1\nBus0 Bus.EngineRPM = 4400\nPivot_RL WheelCollider.motorTorque = 440", o);
 		Assert.Contains("AudioSource.volume = 1", o);
 		Assert.Contains("text GUI/HUD/Health \"100\"\ntext GUI/HUD/Time \"00:58\"\ntext GUI/HUD/Speed \"35\"\ntext GUI/HUD/SpeedUnit \"mph\"", o);
 		Assert.Contains("steerAngle = -20", o);
 		Assert.Contains("MainGame.Jumps = 1", o);
+		Assert.True(float.Parse(Regex.Match(o, "Miles = (.*)").Groups[1].Value) > 0.01f);
 		Environment.SetEnvironmentVariable("LANGUAGE", "de");
 		try { o = Run("Level01", "wheels on 300\nwait 0.1\nshow\n"); }
 		finally { Environment.SetEnvironmentVariable("LANGUAGE", null); }
