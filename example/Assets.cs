@@ -152,7 +152,7 @@ public static class Assets
 		bus.RearRightWheelCollider = pivots[3];
 		bus.FrontWheelSuspensionDistance = bus.RearWheelSuspensionDistance = 0.3f;
 		bus.BodyMass = 8000 * size;
-		bus.GearRatios = new[] { 4f, 4f, 2.5f, 1.6f, 1f };
+		bus.GearRatios = new[] { -4f, 4f, 2.5f, 1.6f, 1f };
 		bus.IdleRPM = 800;
 		bus.MaxRPM = 3000;
 		bus.ShiftUpRPM = 2600;

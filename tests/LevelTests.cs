@@ -177,9 +177,8 @@ public class LevelTests
 	[Fact]
 	public void BusShiftsToTheStrongestGearAndBrakesIntoReverse()
 	{
-		string o = Run("Level01", Map + Go + "key UpArrow down\nwheels on 300\nwait 1\nget Bus0 Bus.Gear\nkey UpArrow up\nwheels on 0\nwait 0.1\nget Bus0 Bus.Gear\nkey DownArrow down\nwait 0.1\nget Bus0 Bus.Gear\nget Pivot_RL WheelCollider.motorTorque\n");
-		Assert.Contains("Bus.Gear = 3\nBus0 Bus.Gear = 0\nBus0 Bus.Gear = -1\nPivot_RL WheelCollider.motorTorque = ", o);
-		Assert.DoesNotContain("motorTorque = 0", o);
+		string o = Run("Level01", Map + Go + "key UpArrow down\nwheels on 300\nwait 1\nget Bus0 Bus.Gear\nkey UpArrow up\nwheels on 0\nwait 0.1\nget Bus0 Bus.Gear\nkey DownArrow down\nwait 0.1\nget Bus0 Bus.Gear\nwheels on -300\nwait 0.1\nget Bus0 Bus.EngineRPM\nget Pivot_RL WheelCollider.motorTorque\n");
+		Assert.Contains("Bus.Gear = 3\nBus0 Bus.Gear = 0\nBus0 Bus.Gear = -1\nBus0 Bus.EngineRPM = 4400\nPivot_RL WheelCollider.motorTorque = -440", o);
 	}
 
 	[Fact]
