@@ -116,11 +116,12 @@ public class AutoDriving : MonoBehaviour {
 				this.Rotation -= 360;
 			}
 			// Every wheel gets the same rotation about local X, so only the first four children
-			// named "Wheel" spin. Fewer than four leaves null slots that the loop below reaches.
+			// named "Wheel" spin. Fewer than four leave empty slots, which are skipped.
 			Quaternion wRotation = Quaternion.AngleAxis(this.Rotation,new Vector3(1, 0, 0));
 			foreach (Transform wheel in this.Wheels)
 			{
-				wheel.localRotation = wRotation;
+				if (wheel != null)
+					wheel.localRotation = wRotation;
 			}
 			this.transform.position = this.StartPosition + this.Forward * this.DistanceTravelled;
 		}

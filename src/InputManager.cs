@@ -105,6 +105,7 @@ public class InputManager : MonoBehaviour
 
 	// Update is called once per frame
 	void Update () {
+		bool triggered = false;
 		for (int k = 0; k < inputs.Length; k++)
 		{
 
@@ -116,11 +117,12 @@ public class InputManager : MonoBehaviour
 			inputs[k].Update();
 
 			// The first input past 0.9 in index order goes to the waiting callback; it is cleared
-			// before the call so the callback can register a new one.
-			if (OnNextInput != null && inputs[k].value > 0.9f)
+			// before the call so the callback can register a new one, which waits for the next frame.
+			if (!triggered && OnNextInput != null && inputs[k].value > 0.9f)
 			{
 				OnTrigger a = OnNextInput;
 				OnNextInput = null;
+				triggered = true;
 				a(k);
 			}
 		}

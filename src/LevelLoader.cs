@@ -128,8 +128,9 @@ public class LevelLoader : MonoBehaviour {
 			}
 		}
 
-		waitingTimer += Time.unscaledDeltaTime;
-		// After 6 s in total the ad counts as shown, so a missing ad callback cannot block
+		if (CurrentLoader != null)
+			waitingTimer += Time.unscaledDeltaTime;
+		// 6 s after a load starts the ad counts as shown, so a missing ad callback cannot block
 		// loading.
 		if (waitingTimer > 6)
 		{

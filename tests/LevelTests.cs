@@ -114,8 +114,8 @@ public class LevelTests
 	[Fact]
 	public void Job14_RestartGoesThroughTheLoadingScreenAndTheAd()
 	{
-		string o = Run("Level01", Go + "set MainGame MainGame.Health 0\nwait 5\nclick RestartButton\nwait 0.5\ncount LoadingScreen\nwait 2.5\nwait 1.5\ncount LoadingScreen\n");
-		Assert.Contains("reason=successRestartLevel\nsound: Click\nLoadingScreen 1\nad: interstitial shown\nscene: Level01", o);
+		string o = Run("Level01", Go + "set MainGame MainGame.Health 0\nwait 5\nclick RestartButton\nwait 0.5\ncount LoadingScreen\nwait 1\ncount LoadingScreen\nwait 1.5\nwait 1.5\ncount LoadingScreen\n");
+		Assert.Contains("reason=successRestartLevel\nsound: Click\nLoadingScreen 1\nad: interstitial shown\nLoadingScreen 1\nscene: Level01", o);
 		Assert.EndsWith("LoadingScreen 0\n", o.Split("analytics: ApplicationEnd")[0]);
 	}
 
@@ -144,6 +144,8 @@ public class LevelTests
 		Assert.Contains("TrafficCar position (-18.7, 0.8, 70.0)", o);
 		Assert.Contains("TrafficCar position (-8.7, 0.8, 70.0)", o);
 		Assert.Contains("isKinematic = False", o);
+		o = Run("Level01", "set TrafficCar/Wheel3 GameObject.name Tyre\n" + Go + "where TrafficCar\n");
+		Assert.Contains("TrafficCar position (-18.7, 0.8, 70.0)", o);
 	}
 
 	[Fact]
@@ -205,5 +207,7 @@ public class LevelTests
 		Assert.Single(Regex.Matches(o, "_ 95"));
 		Assert.Contains("gui \"Nach rechts lenken\"", o);
 		Assert.Contains("log: SteerRight _ 94", o);
+		o = Run("Level01", "axis Button0 1\nkey Z down\nwait 0.05\naxis Button0 0\nkey Z up\nwait 0.05\ntap RightArrow\n");
+		Assert.Contains("log: SteerLeft _ 0\nlog: SteerRight _ 94", o);
 	}
 }
