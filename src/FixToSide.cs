@@ -41,12 +41,12 @@ public class FixToSide : MonoBehaviour {
             }
         }else{
             if(MarginLeft!=0){
-                // The object's own z is passed as the depth, so the edge is taken at the object's
+                // The object's screen depth is passed, so the edge is taken at the object's
                 // distance from the camera.
-                Vector3 lp = Camera.ScreenToWorldPoint(new Vector3(0, Camera.pixelHeight/2, transform.position.z));
+                Vector3 lp = Camera.ScreenToWorldPoint(new Vector3(0, Camera.pixelHeight/2, Camera.WorldToScreenPoint(transform.position).z));
                 transform.position = new Vector3(lp.x + MarginLeft, transform.position.y, transform.position.z);
             }else if(MarginRight!=0){
-                Vector3 lp = Camera.ScreenToWorldPoint(new Vector3(Camera.pixelWidth, Camera.pixelHeight/2, transform.position.z));
+                Vector3 lp = Camera.ScreenToWorldPoint(new Vector3(Camera.pixelWidth, Camera.pixelHeight/2, Camera.WorldToScreenPoint(transform.position).z));
                 transform.position = new Vector3(lp.x - MarginRight, transform.position.y, transform.position.z);
             }
         }

@@ -3,8 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Builds a four-vertex quad from one atlas frame and rebuilds it only when a setting changes, on
-/// the first frame, or every frame in the editor; after a rebuild the component disables itself
-/// until a setter turns it back on.
+/// the first frame, or every frame in the editor; in play, after a rebuild the component disables
+/// itself until a setter turns it back on.
 /// </summary>
 [ExecuteInEditMode]
 [RequireComponent(typeof(MeshRenderer))]
@@ -507,14 +507,14 @@ public class JALRAVEX_Sprite : MonoBehaviour {
                         if (FitToCollider == true && collider != null)
                         {
                             // Places the quad at the collider's lower-left corner in this object's
-                            // local space, then centres it using the configured Width and Height.
+                            // local space, then centres the fitted quad on the collider.
                             xPos = (xPos * xScale) + collider.bounds.center.x - (collider.bounds.size.x / 2) - transform.position.x;
                             yPos = (yPos * yScale) + collider.bounds.center.y - (collider.bounds.size.y / 2) - transform.position.y;
                             xSize = (collider.bounds.size.x * FitScaleX);
                             ySize = (collider.bounds.size.y * FitScaleY);
 
-                            xPos -= (this.Width - collider.bounds.size.x) / 2;
-                            yPos -= (this.Height - collider.bounds.size.y) / 2;
+                            xPos -= (xSize - collider.bounds.size.x) / 2;
+                            yPos -= (ySize - collider.bounds.size.y) / 2;
                         }
 
                         if (KeepRatio == true) {
@@ -631,9 +631,9 @@ public class JALRAVEX_Sprite : MonoBehaviour {
                     }
 
                     float PPX = 0; float PPY = 0;
-                    // Insets the UVs by one texel of the first atlas page to keep neighbouring
+                    // Insets the UVs by one texel of the frame's atlas page to keep neighbouring
                     // frames from bleeding in.
-                    if (PixelPerfect == true) { PPX = 1f / (TextureAtlas.TextureImages[0]).width; PPY = 1f / (TextureAtlas.TextureImages[0]).height; }
+                    if (PixelPerfect == true) { PPX = 1f / (TextureAtlas.TextureImages[Texture.AtlasNumber]).width; PPY = 1f / (TextureAtlas.TextureImages[Texture.AtlasNumber]).height; }
 
                     Temp.uv = new Vector2[] { 
                         new Vector2(Texture.UVX + (PPX) + ClipX * Texture.UVW, Texture.UVY - (PPY) + Texture.UVH * ClipHeight),
@@ -645,7 +645,7 @@ public class JALRAVEX_Sprite : MonoBehaviour {
                     Temp.RecalculateNormals();
                     TmpMeshFilter.sharedMesh = Temp;
                     this.changed = false;
-                    this.enabled = false;
+                    if (Application.isPlaying) this.enabled = false;
                 }
             }
         } catch (Exception e) {

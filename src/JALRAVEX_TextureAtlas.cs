@@ -48,13 +48,13 @@ public class JALRAVEX_TextureAtlas : MonoBehaviour {
         if (Materials == null || Materials.Length != TextureImages.Length) {
             Materials = new MaterialDictionary[TextureImages.Length];
         }
+        if (TexName == string.Empty) TexName = "_MainTex";
         if (Materials.Length > TexNum) {
             if (Materials[TexNum] == null) Materials[TexNum] = new MaterialDictionary();
 
             // A destroyed or missing cached material is rebuilt in place rather than added twice.
             if (!Materials[TexNum].ContainsKey(Name) || Materials[TexNum][Name] == null) {
                 Material Ret = new Material(JALRAVEX_ShaderDictionary.GetShader(Name));
-                if (TexName == string.Empty) TexName = "_MainTex";
                 Ret.SetTexture(TexName, TextureImages[TexNum]);
                 if (Materials[TexNum].ContainsKey(Name)) {
                     Materials[TexNum][Name] = Ret;

@@ -155,6 +155,8 @@ public class LevelTests
 		Assert.Contains("HorizontalAxis = 1\nController/Thumb position (982.1, -9.2, 28.0)", o);
 		Assert.Contains("HorizontalAxis = 0\nController/Thumb position (980.0, -9.2, 28.0)", o);
 		Assert.Contains("Controller 0", Run("Level01", "wait 0.1\ncount Controller\n", "int InputConcept 2\n"));
+		o = Run("Level01", "wait 0.1\nset Controller JALRAVEX_Sprite.Width 2\nset Controller JALRAVEX_Sprite.FitToCollider true\nwait 0.1\nget Controller MeshFilter.sharedMesh.vertices\n");
+		Assert.Contains("[(-3.0, 3.0, 0.0), (3.0, 3.0, 0.0), (-3.0, -3.0, 0.0), (3.0, -3.0, 0.0)]", o);
 	}
 
 	[Fact]

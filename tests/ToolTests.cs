@@ -69,11 +69,11 @@ public class ToolTests
 	{
 		string o = Run("Editor", "set Font BitmapFont.Size 10\nsend Font ParseDescriptor\nget Font BitmapFont.Size\nget Font BitmapFont.LineHeight\n"
 			+ "get Font BitmapFont.Characters.Count\nget Font BitmapFont.Characters.65.Kernings.86\nget Title MeshFilter.sharedMesh.vertices.Length\n"
-			+ "get Badge Transform.localPosition.x\nset Title BitmapText.Text Hi\nwait 0.5\nget Title MeshFilter.sharedMesh.vertices.Length\n"
+			+ "get Badge Transform.localPosition.x\nset Title BitmapText.Text Hi\u20ac\nwait 0.5\nget Title MeshFilter.sharedMesh.vertices.Length\n"
 			+ "get Badge Transform.localPosition.x\nshow\n");
 		Assert.Contains("Size = 32\nFont BitmapFont.LineHeight = 32\nFont BitmapFont.Characters.Count = 256\nFont BitmapFont.Characters.65.Kernings.86 = -2", o);
 		Assert.Contains("vertices.Length = 44\nBadge Transform.localPosition.x = 3.29375", o);
-		Assert.Contains("vertices.Length = 8\nBadge Transform.localPosition.x = 0.7625", o);
+		Assert.Contains("vertices.Length = 12\nBadge Transform.localPosition.x = 0.7625", o);
 		Assert.Matches("text GUI Camera/FPS \"(59|60)FPS\"", o);
 	}
 
@@ -82,16 +82,21 @@ public class ToolTests
 	{
 		string o = Run("Editor", "get Sprite MeshFilter.sharedMesh.vertices\nset Sprite JALRAVEX_Sprite.HorizontalAlignment 1\n"
 			+ "set Sprite JALRAVEX_Sprite.VerticalAlignment 2\nwait 0.1\nget Sprite MeshFilter.sharedMesh.vertices\n"
-			+ "get Atlas JALRAVEX_TextureAtlas.Materials.0.Count\nsend Atlas GetNames\nget Pin Transform.position\n");
+			 + "get Atlas JALRAVEX_TextureAtlas.Materials.0.Count\nsend Atlas GetNames\nget Pin Transform.position\n"
+			+ "set \"GUI Camera\" Camera.orthographic false\nmove Pin 0 -4 0\nwait 0.1\nget Pin Transform.position\n");
 		Assert.Contains("[(0.4, 1.5, 0.0), (3.6, 1.5, 0.0), (0.4, 0.5, 0.0), (3.6, 0.5, 0.0)]", o);
 		Assert.Contains("[(-1.6, -0.5, 0.0), (1.6, -0.5, 0.0), (-1.6, -1.5, 0.0), (1.6, -1.5, 0.0)]", o);
 		Assert.Contains("Materials.0.Count = 1", o);
 		Assert.Contains("\"Star\", \"Frame\"]", o);
 		Assert.Contains("Pin Transform.position = (92.1, -4.0, -10.0)", o);
+		Assert.Contains("Pin Transform.position = (90.7, -4.0, 0.0)", o);
 		Material m = Assets.Atlas.GetShaderMaterial("Unlit/Transparent", "_MainTex", 0);
 		Assert.Same(m, Assets.Atlas.GetShaderMaterial("Unlit/Transparent", "_MainTex", 0));
 		Assert.Same(m, GameObject.Find("Pin").GetComponent<MeshRenderer>().sharedMaterial);
 		Assert.NotSame(m, Assets.Atlas.GetShaderMaterial("Diffuse", "_MainTex", 0));
+		Texture2D page = new Texture2D(2048, 2048);
+		Assets.Atlas.TextureImages[0] = page;
+		Assert.Same(page, Assets.Atlas.GetShaderMaterial("Unlit/Transparent", "", 0).GetTexture("_MainTex"));
 	}
 
 	[Fact]
@@ -114,7 +119,7 @@ public class ToolTests
 			+ "char id=65 x=10 y=20 width=8 height=12 xoffset=-1 yoffset=3 xadvance=9 page=0 chnl=15\r\n"
 			+ "kernings count=1\r\nkerning first=65 second=66 amount=-3\r\n";
 		f.ParseDescriptor();
-		Assert.Equal(("My Font", 20, true, false, 1, 4), (f.Name, f.Size, f.Bold, f.Italic, f.Padding.left, f.Padding.bottom));
+		Assert.Equal(("My Font", 20, true, false, 4, 2, 1, 3), (f.Name, f.Size, f.Bold, f.Italic, f.Padding.left, f.Padding.right, f.Padding.top, f.Padding.bottom));
 		Assert.Equal((new Vector2(1, 2), 24, 18, new Vector2(256, 128), "my.png"), (f.Spacing, f.LineHeight, f.Base, f.TextureSize, f.TextureName));
 		BitmapFontCharacter a = f.Characters[65];
 		Assert.Equal((66, new Vector2(10, 20), new Vector2(8, 12), new Vector2(-1, 3), 9), (f.Characters.Count, a.Position, a.Size, a.Offset, a.XAdvance));
@@ -136,12 +141,13 @@ public class ToolTests
 	public void SpriteClipsByFractionsOfItsInsetQuad()
 	{
 		string o = Run("Editor", "set Sprite JALRAVEX_Sprite.ClipWidth 0.5\nset Sprite JALRAVEX_Sprite.ClipHeight 0.5\nset Sprite JALRAVEX_Sprite.ClipX 0.25\n"
-			+ "set Sprite JALRAVEX_Sprite.ClipY 0.5\nwait 0.1\nget Sprite MeshFilter.sharedMesh.vertices\n", true);
+			+ "set Sprite JALRAVEX_Sprite.ClipY 0.5\nwait 0.1\nget Sprite MeshFilter.sharedMesh.vertices\nset Sprite JALRAVEX_Sprite._X 1\nwait 0.1\nget Sprite MeshFilter.sharedMesh.vertices\n", true);
 		Assert.Contains("[(0.8, 1.0, 0.0), (2.0, 1.0, 0.0), (0.8, 0.8, 0.0), (2.0, 0.8, 0.0)]", o);
+		Assert.Contains("[(1.8, 1.0, 0.0), (3.0, 1.0, 0.0), (1.8, 0.8, 0.0), (3.0, 0.8, 0.0)]", o);
 	}
 
 	[Fact]
-	public void TransitionsRunFromZeroToOneAndInOutReturnsToZero()
+	public void TransitionsRunFromZeroToOne()
 	{
 		for (int type = 0; type <= 11; type++)
 		{
