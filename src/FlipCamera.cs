@@ -14,7 +14,7 @@ public class FlipCamera : MonoBehaviour
             Matrix4x4.TRS( 
                 new Vector3(0, 0,0), 
                 Quaternion.identity, 
-                new Vector3(-2,2,2));
+                new Vector3(-1,1,1));
     }
 
     void OnPreRender()

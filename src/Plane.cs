@@ -1168,7 +1168,7 @@ public class Plane : MonoBehaviour {
 			MeshCollider mc = GetComponent<MeshCollider>();
 			if(mc==null) mc = gameObject.AddComponent<MeshCollider>();
 			if(mc.sharedMesh==null)
-				mc.sharedMesh = mf.mesh;
+				mc.sharedMesh = mesh;
 		} else {
 			MeshCollider mc = GetComponent<MeshCollider>();
 			if(mc!=null) DestroyImmediate(mc);

@@ -86,7 +86,7 @@ public class Transition {
 		// at p=0.25 gives f=0.75, 0.5625, then returns 0.4375.
 		if(Ease == EASEOUT) f = 1-phase;
 		// EASEINOUT folds the phase into a 0..1..0 triangle: p=0.25 gives 0.5, and p=0.75 also
-		// gives 0.5.
+		// gives 0.5; the second half's result is mirrored at the end, so it runs from 0 to 1.
 		if(Ease == EASEINOUT) {
 			if(phase <= 0.5f) f = phase*2;
 			else f = 2f*(1f - phase);
@@ -148,7 +148,7 @@ public class Transition {
 		}
 		
 		if(Ease == EASEOUT) return 1f - f;
-		if(Ease == EASEINOUT) return f/2;
+		if(Ease == EASEINOUT) return phase <= 0.5f ? f/2 : 1f - f/2;
 		return f;
 	}
 	

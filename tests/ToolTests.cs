@@ -43,7 +43,7 @@ public class ToolTests
 		Assert.Contains("Bus3 Bus.IsPlayer = True", o);
 		Assert.Contains("Main Camera position (11.5, 5.0, -8.5) rotation (22.6, 45.0, 0.0)", o);
 		Assert.Contains("FixedCam1 Camera.enabled = True\nFixedCam1 Camera.enabled = False\nFixedCam2 Camera.enabled = True\nFixedCam1 Camera.enabled = True", o);
-		Assert.Contains("MirrorRear Camera.projectionMatrix.m00 = -1.9485573\nMirrorLeft Camera.projectionMatrix.m00 = 0.9742786", o);
+		Assert.Contains("MirrorRear Camera.projectionMatrix.m00 = -0.9742786\nMirrorLeft Camera.projectionMatrix.m00 = 0.9742786", o);
 		Assert.Contains("Bus3/Body Transform.position.y = 6.5\nBus1/Body Transform.position.y = 1.5", o);
 		Assert.Contains("Box(Clone) 14", o);
 		Assert.Contains("motorTorque = 2700\nBus3/Body/Pivot_RL WheelCollider.motorTorque = 13500", o);
@@ -52,14 +52,16 @@ public class ToolTests
 	[Fact]
 	public void EditorToolsRebuildPlaneSnapObjectsAndShowRawFog()
 	{
-		string o = Run("Editor", "set Plane Plane.Width 4\nset Plane Plane.Depth 3\nset Plane Plane.Height11 1\nwait 0.1\n"
+		string o = Run("Editor", "set Plane Plane.CreateCollider true\nset Plane Plane.Width 4\nset Plane Plane.Depth 3\nset Plane Plane.Height11 1\nwait 0.1\n"
 			+ "get Plane MeshFilter.sharedMesh.bounds.size\nwhere Block\nget Dollar Transform.position.y\nmove Block 5.5 2.9 7.9\nmove Dollar 20 9 0\n"
-			+ "set Fog Fog.FogStart 40\nwait 0.1\nwhere Block\nget Dollar Transform.position.y\nget \"Main Camera\" Camera.farClipPlane\n", true);
+			+ "set Fog Fog.FogStart 40\nwait 0.1\nwhere Block\nget Dollar Transform.position.y\nget \"Main Camera\" Camera.farClipPlane\n"
+			+ "set Plane Plane.Width 6\nwait 0.1\nget Plane MeshCollider.sharedMesh.bounds.size\n", true);
 		Assert.Contains("bounds.size = (4.0, 1.0, 3.0)", o);
 		Assert.Contains("Block position (2.0, 1.0, -2.0)", o);
 		Assert.Contains("Block position (5.0, 2.5, 6.0)", o);
 		Assert.Equal(2, o.Split("Dollar Transform.position.y = 1.25\n").Length - 1);
 		Assert.Contains("farClipPlane = 90", o);
+		Assert.Contains("MeshCollider.sharedMesh.bounds.size = (6.0, 1.0, 3.0)", o);
 		Assert.Equal(40, RenderSettings.fogStartDistance);
 		Assert.Equal(90, RenderSettings.fogEndDistance);
 	}
@@ -156,7 +158,7 @@ public class ToolTests
 			Assert.InRange(new Transition(type, Transition.EASEOUT).GetValue(0), -0.005f, 0.005f);
 			Assert.InRange(new Transition(type, Transition.EASEOUT).GetValue(1), 0.995f, 1.005f);
 			Assert.InRange(new Transition(type, Transition.EASEINOUT).GetValue(0.5f), 0.495f, 0.505f);
-			Assert.InRange(new Transition(type, Transition.EASEINOUT).GetValue(1), -0.005f, 0.005f);
+			Assert.InRange(new Transition(type, Transition.EASEINOUT).GetValue(1), 0.995f, 1.005f);
 		}
 		Assert.Equal(0.25f, new Transition(new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 0.5f))).GetValue(0.5f));
 	}
