@@ -100,11 +100,11 @@ public class BitmapFont : MonoBehaviour {
 					i += 8;
 					int next = this.Descriptor.IndexOf(" ",i);
 					string padStr = this.Descriptor.Substring(i, next-i);
-					// Padding is four comma-separated integers, taken here as RectOffset left,
-					// right, top, bottom.
+					// Padding is four comma-separated integers in the order up, right, down, left,
+					// passed as RectOffset left, right, top, bottom.
 					string[] padStrArray = padStr.Split(char.Parse(","));
-					this.Padding = new RectOffset(int.Parse(padStrArray[0]),int.Parse(padStrArray[1]),
-					                          int.Parse(padStrArray[2]),int.Parse(padStrArray[3]));
+					this.Padding = new RectOffset(int.Parse(padStrArray[3]),int.Parse(padStrArray[1]),
+					                          int.Parse(padStrArray[0]),int.Parse(padStrArray[2]));
 					i = next;
 				}
 				else if (this.Descriptor.Substring(i,8) == "spacing=") {

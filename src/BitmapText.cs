@@ -40,7 +40,9 @@ public class BitmapText : MonoBehaviour {
 			this.meshFilter = this.gameObject.AddComponent<MeshFilter>();
 		}
 		
-		this.meshFilter.mesh = null;
+		// In play, OnEnable has already given this text its own mesh.
+		if (!Application.isPlaying)
+			this.meshFilter.mesh = null;
 		
 	}
 
@@ -62,7 +64,8 @@ public class BitmapText : MonoBehaviour {
 
             this.renderer.sharedMaterial = null;
             this.meshFilter.sharedMesh = null;
-            this.RegenerateMesh();
+            if (this.Font != null)
+                this.RegenerateMesh();
         }
         
     }
@@ -75,7 +78,7 @@ public class BitmapText : MonoBehaviour {
 	{
         // An existing mesh is reused. Otherwise one is taken from the shared pool that destroyed
         // texts fill, and a new one is made only when the pool is empty.
-        Mesh NewMesh = this.meshFilter.mesh;
+        Mesh NewMesh = this.meshFilter.sharedMesh;
         if (NewMesh == null)
         {
             if (BitmapText.FreeMeshes.Count > 0)
@@ -117,10 +120,10 @@ public class BitmapText : MonoBehaviour {
 		for(int i = 0; i < this.Text.Length; i++)
 		{
 			string text = this.Text.Substring(i,1);
-			// Character codes index the font list directly, so a code beyond the list's range
-			// throws.
+			// Character codes index the font list directly; a code beyond the list's range is
+			// skipped like a missing glyph.
 			int aChar = System.Convert.ToInt32(char.Parse(text));
-			BitmapFontCharacter thisChar = this.Font.Characters[aChar];
+			BitmapFontCharacter thisChar = aChar < this.Font.Characters.Count ? this.Font.Characters[aChar] : null;
 			if (thisChar != null)
 				trueWidth += (thisChar.XAdvance + this.Font.Padding.left) * yOffs;
 		}
@@ -144,7 +147,7 @@ public class BitmapText : MonoBehaviour {
 		{
 			string text = this.Text.Substring(i,1);
 			int aChar = System.Convert.ToInt32(char.Parse(text));
-			BitmapFontCharacter thisChar = this.Font.Characters[aChar];
+			BitmapFontCharacter thisChar = aChar < this.Font.Characters.Count ? this.Font.Characters[aChar] : null;
 			
 			if (thisChar == null)
 				continue;

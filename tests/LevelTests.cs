@@ -89,13 +89,14 @@ public class LevelTests
 	[Fact]
 	public void Job12_PauseMenuResumesOpensSettingsRestartsAndExits()
 	{
-		string o = Run("Level01", Go + "click PauseButton\nwait 1\nget GUI IngameMenu.Paused\nget MainGame MainGame.TimeLeft\nwait 1\nget MainGame MainGame.TimeLeft\nclick PlayButton\nwait 1\nget GUI IngameMenu.Paused\nclick PauseButton\nwait 1\nclick SettingsButton\nwait 1\nclick SoundButton\nwait 1\ncount SoundSlider\nclick ControllerButton\nwait 1\ncount CheckBox2\nclick ExitButton\nwait 1\nclick RestartButton\nwait 2\n");
+		string o = Run("Level01", Go + "click PauseButton\nwait 1\nget GUI IngameMenu.Paused\nget MainGame MainGame.TimeLeft\nwait 1\nget MainGame MainGame.TimeLeft\nclick PlayButton\nwait 1\nget GUI IngameMenu.Paused\nclick PauseButton\nwait 1\nclick SettingsButton\nwait 1\nclick SoundButton\nwait 1\ncount SoundSlider\nclick ControllerButton\nwait 1\ncount CheckBox2\nclick ExitButton\nwait 1\nclick RestartButton\nwait 2\nget GUI/HUD/Time BitmapText.FreeMeshes.Count\n");
 		Assert.Contains("IngameMenu.Paused = True", o);
 		Assert.Single(Regex.Matches(o, "TimeLeft = .*").Cast<Match>().Select(m => m.Value).Distinct());
 		Assert.Contains("IngameMenu.Paused = False", o);
 		Assert.Contains("SoundSlider 1", o);
 		Assert.Contains("CheckBox2 1", o);
 		Assert.Contains("reason=restart\nsound: Click\nscene: Level01", o);
+		Assert.Contains("FreeMeshes.Count = 0", o);
 		o = Run("Level01", Go + "click PauseButton\nwait 1\nclick HomeButton\nwait 3\n");
 		Assert.Contains("reason=toMenu\nad: interstitial shown\nscene: MainMenu", o);
 	}
