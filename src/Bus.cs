@@ -1453,7 +1453,7 @@ public class Bus : MonoBehaviour {
 			BusCollider.rigidbody.AddForceAtPosition(colliders[3].transform.rotation * new Vector3(0.0f, 0.0f, -((GroundResistance*TireResistance*colliders[3].rpm*60.0f*(colliders[3].radius * 2.0f * Mathf.PI)))*Time.deltaTime), colliders[3].transform.position);
 		}
 		//Air Resistance
-		BusCollider.rigidbody.AddForceAtPosition(BusCollider.transform.rotation * new Vector3(0.0f, 0.0f, -AirResistance*speed), BusCollider.rigidbody.worldCenterOfMass);
+		BusCollider.rigidbody.AddForceAtPosition(-AirResistance*BusCollider.rigidbody.velocity, BusCollider.rigidbody.worldCenterOfMass);
 		
 		float steer = -layer.GetInputValue("SteerLeft") + layer.GetInputValue("SteerRight");
 		if(FrontWheelAccleration){
@@ -1498,8 +1498,8 @@ public class Bus : MonoBehaviour {
 			if(colliders[i].GetGroundHit (out hit)) {
 				RaycastHit rh = new RaycastHit();
 				
-				if(Physics.Raycast(colliders[i].transform.position, -colliders[i].transform.up, out rh, FrontWheelSuspensionDistance + FrontWheelRadius)){
-					Vector3 ss = rh.point + colliders[i].transform.up * FrontWheelRadius;
+				if(Physics.Raycast(colliders[i].transform.position, -colliders[i].transform.up, out rh, colliders[i].suspensionDistance + colliders[i].radius)){
+					Vector3 ss = rh.point + colliders[i].transform.up * colliders[i].radius;
 					suspension[i] = -(colliders[i].transform.position - ss).magnitude;
 				}
 			}

@@ -64,7 +64,7 @@ public class Controller : MonoBehaviour {
                     pos = FindObjectOfType<IngameMenu>().camera.WorldToScreenPoint(transform.position);
                     Vector3 currentPos = FindObjectOfType<IngameMenu>().camera.WorldToScreenPoint(transform.position + new Vector3(0, outer.ActualWidth/2, 0));
 
-                    pixelRadius = Vector3.Distance(currentPos, pos);
+                    pixelRadius = Vector3.Distance((Vector2)currentPos, pos);
                     radius = outer.ActualWidth/2;
                 }
                 var offset = mouse.position - pos;

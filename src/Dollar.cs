@@ -17,9 +17,9 @@ public class Dollar : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		// In edit mode only: snaps the pickup onto whatever lies below it, 0.75 units above the
-		// hit point; at runtime it never moves.
-		if( Application.isPlaying )
+		// In edit mode only, with FixToGround set: snaps the pickup onto whatever lies below it,
+		// 0.75 units above the hit point; at runtime it never moves.
+		if( Application.isPlaying || !FixToGround )
 		{
 			return;
 		}

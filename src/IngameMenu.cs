@@ -936,6 +936,7 @@ public class IngameMenu : MonoBehaviour
 					}
 				}
 			}
+			CurrentMouseDown = null;
 		}
 
         // Touch

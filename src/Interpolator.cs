@@ -59,10 +59,10 @@ public class Interpolator {
 	protected bool Added;
 	/// <summary>
 	/// The Added flag keeps an interpolator from being listed twice, which would advance it twice
-	/// per frame.
+	/// per frame; once the shared updater is gone, it is listed again in the new one.
 	/// </summary>
 	protected void AddToList() {
-		if(Added) return;
+		if(Added && InterpolationUpdater != null && InterpolationUpdater.Interpolaters.Contains(this)) return;
 		if(InterpolationUpdater == null) {
 			var go = new GameObject("InterpolationUpdater"); 
 			InterpolationUpdater = go.AddComponent<InterpolationUpdater>();

@@ -512,7 +512,7 @@ public class MainMenu : MonoBehaviour
 
         // The incoming panel is filled with the new page before it is shown off-screen.
         OtherLevelPanel.GetComponent<LevelPanel>().SetStart(currentLevelStart);
-        OtherLevelPanel.transform.localPosition = new Vector3(-LevelMoveDistance, 0, 0);
+        OtherLevelPanel.transform.localPosition = new Vector3(LevelMoveDistance, 0, 0);
         OtherLevelPanel.gameObject.SetActive(true);
 
         LevelsMoveLeft = true;
@@ -547,7 +547,7 @@ public class MainMenu : MonoBehaviour
         }
 
         OtherLevelPanel.GetComponent<LevelPanel>().SetStart(currentLevelStart);
-        OtherLevelPanel.transform.localPosition = new Vector3(LevelMoveDistance, 0, 0);
+        OtherLevelPanel.transform.localPosition = new Vector3(-LevelMoveDistance, 0, 0);
         OtherLevelPanel.gameObject.SetActive(true);
 
         LevelsMoveLeft = false;

@@ -24,8 +24,7 @@ public partial class QualityManager : MonoBehaviour
     {
         PlayerData.Save();
         AchievementTracker.Save();
-        // Overall data divides by allAverageCount, so quitting before any GetPerformanceData call
-        // gives a division by zero on floats (NaN).
+        // Overall data reports an average of 0 when quitting before any GetPerformanceData call.
         Tracking.EndApplication(GetOverallPerformanceData());
     }
 
@@ -51,7 +50,7 @@ public partial class QualityManager : MonoBehaviour
     {
         return new Tracking.PerformanceData()
         {
-            average = allAverage / allAverageCount,
+            average = allAverageCount > 0 ? allAverage / allAverageCount : 0,
             endQuality = currentQuality,
         };
     }

@@ -49,6 +49,7 @@ public class LevelTests
 		try { o = Run("Level01", "wheels on 300\nwait 0.1\nshow\n"); }
 		finally { Environment.SetEnvironmentVariable("LANGUAGE", null); }
 		Assert.Contains("Speed \"56\"\ntext GUI/HUD/SpeedUnit \"km/h\"", o);
+		Assert.Contains("Wheel_RL position (-1.1, 0.3, -3.0)", Run("Level01", "set Bus0 Bus.RearWheelRadius 0.3\nwheels on 0\nwait 0.1\nwhere Bus0/Wheel_RL\n"));
 	}
 
 	[Fact]

@@ -72,7 +72,7 @@ public class MenuTests
 			+ "get GarageButton Button.Visible\nget HomeButton Button.Visible\nclick ExitButton\ncount PlayButton\n");
 		Assert.Contains("PlayButton Button.Visible = True\n", o);
 		Assert.Contains("GarageButton Button.Visible = True\nHomeButton Button.Visible = False\n", o);
-		Assert.EndsWith("analytics: ApplicationEnd performance.average=NaN; performance.quality=0; currentLevel=MainMenu; bus.inputConcept=1\nquit\n", o);
+		Assert.EndsWith("analytics: ApplicationEnd performance.average=0; performance.quality=0; currentLevel=MainMenu; bus.inputConcept=1\nquit\n", o);
 	}
 
 	[Fact]
