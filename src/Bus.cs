@@ -89,6 +89,7 @@ public class Bus : MonoBehaviour {
 	/// </summary>
 	public static InputLayer layer;
 	protected bool playGame = false;
+	protected bool resetPressed = false;
 
 	/// <summary>
 	/// Every property setter that changes a collider or body value raises Reinit together with that
@@ -1015,9 +1016,9 @@ public class Bus : MonoBehaviour {
 				engineSoundI.transform.parent = SoundContainer.transform;
 				engineSoundI.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
 			}
-			// This is set after the children are parented. Positions take world space here,
-			// overriding the EnginePosition offset assigned above.
-			SoundContainer.transform.position = transform.position;
+			// This is set after the children are parented. Positions take world space here, with
+			// the EnginePosition offset taken in the bus's own space.
+			SoundContainer.transform.position = transform.TransformPoint(EnginePosition);
 		}
 		
 		GroundResistance = 1.0f;
@@ -1212,12 +1213,13 @@ public class Bus : MonoBehaviour {
 	}
 	
 	void FixedUpdate () {
-		if(Input.GetKeyDown(KeyCode.R) && IsPlayer){
+		if(resetPressed && IsPlayer){
 			BusCollider.transform.position+=new Vector3(0.0f, 5.0f, 0.0f);
 			BusCollider.transform.rotation = Quaternion.identity;
 			BusCollider.rigidbody.velocity = Vector3.zero;
 			BusCollider.rigidbody.angularVelocity = Vector3.zero;
 		}
+		resetPressed = false;
 
 		// This runs before the player and playGame checks, so non-player buses also receive
 		// changed settings.
@@ -1490,6 +1492,8 @@ public class Bus : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		// The reset key is read once a frame here and applied at the next physics step.
+		if(Input.GetKeyDown(KeyCode.R)) resetPressed = true;
 		//Update wheels
 		for(int i = 0; i < models.Length;i++){
 			WheelHit hit = new WheelHit();

@@ -8,7 +8,7 @@ public class Fog : MonoBehaviour {
 	public float FogStart = 10;
 	public float FogEnd = 20;
 	public float FogDensity = 0.5f;
-	public Color FogColor = new Color(100,100,100);
+	public Color FogColor = new Color(100/255f,100/255f,100/255f);
 
 
     // Use this for initialization

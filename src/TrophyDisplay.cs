@@ -49,6 +49,7 @@ public class TrophyDisplay : MonoBehaviour
 		
 		ShowInterpolator.To(1f, 0.5f);
 		shown = true;
+		time = 0f;
 		gameObject.SetActive(true);
 	}
 	
@@ -62,7 +63,6 @@ public class TrophyDisplay : MonoBehaviour
 		
 		if (shown)
 		{
-			// time is never reset, so a second Show hides again on the next frame.
 			time += Time.unscaledDeltaTime;
 			
 			if (time > 2f)
