@@ -1014,7 +1014,7 @@ public class Bus : MonoBehaviour {
 				EngineSoundSources[i] = source;
 				
 				engineSoundI.transform.parent = SoundContainer.transform;
-				engineSoundI.transform.localPosition = new Vector3(0.0f,0.0f,0.0f);
+				engineSoundI.transform.localPosition = Vector3.zero;
 			}
 			// This is set after the children are parented. Positions take world space here, with
 			// the EnginePosition offset taken in the bus's own space.
@@ -1248,28 +1248,28 @@ public class Bus : MonoBehaviour {
 			}
 		}
 		
-		float rpmG = 0.0f;
-		float wheelC = 0.0f;
+		float drivenWheelRpm = 0.0f;
+		float drivenWheelCount = 0.0f;
 		if(FrontWheelAccleration){
-			wheelC += 2;
-			rpmG+=colliders[0].rpm + colliders[1].rpm;
+			drivenWheelCount += 2;
+			drivenWheelRpm+=colliders[0].rpm + colliders[1].rpm;
 		}
 		if(RearWheelAccleration){
-			wheelC += 2;
-			rpmG+=colliders[2].rpm + colliders[3].rpm;
+			drivenWheelCount += 2;
+			drivenWheelRpm+=colliders[2].rpm + colliders[3].rpm;
 		}
 		// This is the average rpm of the driven wheels only. With both axles driven it averages
 		// four wheels; with rear drive only, two.
-		rpmG/= wheelC;
+		drivenWheelRpm/= drivenWheelCount;
 		
 
 		// In neutral the ratio stays 0, so engine rpm sits at idle and no torque is produced.
-		float oKGE = 0.0f;
+		float gearRatio = 0.0f;
 		if(currentGear > 0){
-			oKGE = GearRatios[currentGear];
+			gearRatio = GearRatios[currentGear];
 		}
 		if(currentGear == -1){
-			oKGE = GearRatios[0];
+			gearRatio = GearRatios[0];
 		}
 		float speed = BusCollider.rigidbody.velocity.magnitude;
 		
@@ -1286,14 +1286,14 @@ public class Bus : MonoBehaviour {
 		
 		// Pressing throttle in a forward gear while the wheels roll backwards is treated as
 		// braking until the rolling stops.
-		if(rpmG < 0.0f && throttle > 0.0f && currentGear > 0){
+		if(drivenWheelRpm < 0.0f && throttle > 0.0f && currentGear > 0){
 			brakes = throttle;
 		}
 		
 		
 		// Example: IdleRPM 1000, wheel rpm 100, FinalDriveRatio 3, ratio 2 gives 1000 + 100·3·2 =
 		// 1600. Negative wheel rpm is clamped to idle on the next line.
-		float rpm = IdleRPM + (rpmG) * FinalDriveRatio * oKGE;
+		float rpm = IdleRPM + (drivenWheelRpm) * FinalDriveRatio * gearRatio;
 		if(rpm < IdleRPM) rpm = IdleRPM;
 		
 		// Nearly stopped with no throttle drops to neutral. The brake is released when leaving
@@ -1311,11 +1311,11 @@ public class Bus : MonoBehaviour {
 		Gear = currentGear;
 		// Example: a curve value of 500 at 1600 rpm, ratio 2, final drive 3 and full throttle
 		// gives 3000.
-		float torque = TorqueCurve.Evaluate(rpm)*oKGE*FinalDriveRatio*throttle;
+		float torque = TorqueCurve.Evaluate(rpm)*gearRatio*FinalDriveRatio*throttle;
 		//Finally sort torque for front/rear wheel driven busses
-		float powerP = torque/ 4.0f / MassMultiplier;
+		float wheelTorque = torque/ 4.0f / MassMultiplier;
 		if(Input.GetKey(KeyCode.LeftShift)){
-			powerP *= 5;
+			wheelTorque *= 5;
 		}
 		if(brakes > 0.0f){
 			// Braking pushes against the current velocity at each wheel position. At zero velocity
@@ -1347,7 +1347,7 @@ public class Bus : MonoBehaviour {
 				// ShiftDownRPM, the one giving the most full-throttle torque wins. If none
 				// qualifies, shiftTo keeps its previous value.
 				for(int i = 1;i<GearRatios.Length;i++){
-					rpmT = IdleRPM + (rpmG) * FinalDriveRatio * GearRatios[i];
+					rpmT = IdleRPM + (drivenWheelRpm) * FinalDriveRatio * GearRatios[i];
 					float torqueT = TorqueCurve.Evaluate(rpmT)*GearRatios[i]*FinalDriveRatio*1.0f;
 					
 					if(rpmT < ShiftUpRPM || i == GearRatios.Length-1){
@@ -1360,16 +1360,15 @@ public class Bus : MonoBehaviour {
 					if(rpmT > IdleRPM){
 						idle = false;
 					}
-					rpmT = rpmT;
 				}
-				float K = torque-torqueStore;
-				if(K < 0){
-					K = -K;
+				float torqueDifference = torque-torqueStore;
+				if(torqueDifference < 0){
+					torqueDifference = -torqueDifference;
 				}
 				// A shift is started only for a new target whose torque differs from the current
 				// torque by more than 500. This keeps the shifter from hunting between gears of
 				// similar torque.
-				if(shiftTo != shiftingTo && shiftTo != currentGear && K > 500.0f){
+				if(shiftTo != shiftingTo && shiftTo != currentGear && torqueDifference > 500.0f){
 					shiftingTo = shiftTo;
 					shiftIn = 0.2f;
 				}
@@ -1430,27 +1429,27 @@ public class Bus : MonoBehaviour {
 		// Anti-roll force is proportional to the difference in extension across an axle. For
 		// example, lfs 0.2 and rfs 0.6 with 5000 gives -2000. The left wheel is then pushed up by
 		// 2000 and the right wheel down by 2000, evening out the roll.
-		float l_suff = (lfs - rfs) * FrontWheelAntiRoll;
-        float r_suff = (lrs - rrs) * RearWheelAntiRoll;
+		float frontAntiRoll = (lfs - rfs) * FrontWheelAntiRoll;
+        float rearAntiRoll = (lrs - rrs) * RearWheelAntiRoll;
 		
 		if(hitV){
-        	BusCollider.rigidbody.AddForceAtPosition(colliders[0].transform.up * -l_suff, colliders[0].transform.position);
+        	BusCollider.rigidbody.AddForceAtPosition(colliders[0].transform.up * -frontAntiRoll, colliders[0].transform.position);
 			//Ground Resistance
 			BusCollider.rigidbody.AddForceAtPosition(colliders[0].transform.rotation * new Vector3(0.0f, 0.0f, -((GroundResistance*TireResistance*colliders[0].rpm*60.0f*(colliders[0].radius * 2.0f * Mathf.PI)))*Time.deltaTime), colliders[0].transform.position);
 		}
 		if(hit2V){
-        	BusCollider.rigidbody.AddForceAtPosition(colliders[1].transform.up * l_suff, colliders[1].transform.position);
+        	BusCollider.rigidbody.AddForceAtPosition(colliders[1].transform.up * frontAntiRoll, colliders[1].transform.position);
 
 			//Ground Resistance
 			BusCollider.rigidbody.AddForceAtPosition( colliders[1].transform.rotation * new Vector3(0.0f, 0.0f, -((GroundResistance*TireResistance*colliders[1].rpm*60.0f*(colliders[1].radius * 2.0f * Mathf.PI)))*Time.deltaTime), colliders[1].transform.position);
 		}
 		if(hit3V){
-        	BusCollider.rigidbody.AddForceAtPosition(colliders[2].transform.up * -r_suff, colliders[2].transform.position);
+        	BusCollider.rigidbody.AddForceAtPosition(colliders[2].transform.up * -rearAntiRoll, colliders[2].transform.position);
 			//Ground Resistance
 			BusCollider.rigidbody.AddForceAtPosition( colliders[2].transform.rotation * new Vector3(0.0f, 0.0f, -((GroundResistance*TireResistance*colliders[2].rpm*60.0f*(colliders[2].radius * 2.0f * Mathf.PI)))*Time.deltaTime), colliders[2].transform.position);
 		}
 		if(hit4V){
-	        BusCollider.rigidbody.AddForceAtPosition( colliders[3].transform.up * r_suff, colliders[3].transform.position);
+	        BusCollider.rigidbody.AddForceAtPosition( colliders[3].transform.up * rearAntiRoll, colliders[3].transform.position);
 			//Ground Resistance
 			BusCollider.rigidbody.AddForceAtPosition(colliders[3].transform.rotation * new Vector3(0.0f, 0.0f, -((GroundResistance*TireResistance*colliders[3].rpm*60.0f*(colliders[3].radius * 2.0f * Mathf.PI)))*Time.deltaTime), colliders[3].transform.position);
 		}
@@ -1460,12 +1459,12 @@ public class Bus : MonoBehaviour {
 		float steer = -layer.GetInputValue("SteerLeft") + layer.GetInputValue("SteerRight");
 		if(FrontWheelAccleration){
 			if(colliders[0].isGrounded){
-				colliders[0].motorTorque = powerP;
+				colliders[0].motorTorque = wheelTorque;
 			}else{
 				colliders[0].motorTorque = 0.0f;
 			}
 			if(colliders[1].isGrounded){
-				colliders[1].motorTorque = powerP;
+				colliders[1].motorTorque = wheelTorque;
 			}else{
 				colliders[1].motorTorque = 0.0f;
 			}
@@ -1474,12 +1473,12 @@ public class Bus : MonoBehaviour {
 			// Rear wheels get torque only with throttle held and the wheel on the ground. Front
 			// wheels get torque whenever they are grounded.
 			if(colliders[2].isGrounded && throttle > 0.0f){
-				colliders[2].motorTorque = powerP;
+				colliders[2].motorTorque = wheelTorque;
 			}else{
 				colliders[2].motorTorque = 0.0f;
 			}
 			if(colliders[3].isGrounded && throttle > 0.0f){
-				colliders[3].motorTorque = powerP;
+				colliders[3].motorTorque = wheelTorque;
 			}else{
 				colliders[3].motorTorque = 0.0f;
 			}
@@ -1513,8 +1512,8 @@ public class Bus : MonoBehaviour {
 			// axis to where the wheel touches the ground.
 			models[i].transform.position = colliders[i].transform.position + colliders[i].transform.up * suspension[i];
 			models[i].transform.rotation = colliders[i].transform.rotation * 
-				Quaternion.AngleAxis(colliders[i].steerAngle, new Vector3(0.0f, 1.0f, 0.0f)) *
-					Quaternion.AngleAxis(rotations[i], new Vector3(1.0f, 0.0f, 0.0f));
+				Quaternion.AngleAxis(colliders[i].steerAngle, Vector3.up) *
+					Quaternion.AngleAxis(rotations[i], Vector3.right);
 		}
 		
 		//Update body

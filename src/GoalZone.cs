@@ -35,31 +35,31 @@ public class GoalZone : MonoBehaviour
 		// all.
 		if (Wheels.Count == 4)
 		{
-			bool frontInside = true;
-			bool backOutside = true;
+			bool rearInside = true;
+			bool frontOutside = true;
 
 
 			foreach (Transform t in Wheels)
 			{
-				Vector2 position = new Vector2(t.transform.position.x, t.transform.position.z);
+				Vector2 position = new Vector2(t.position.x, t.position.z);
 
 				// Front wheels ("_F") must lie outside the rear rectangle, all others inside it.
 				if (t.name.Contains("_F"))
 				{
 					if (RearRect.Contains (position))
 					{
-						backOutside = false;
+						frontOutside = false;
 					}
 				} else
 				{
 					if (!RearRect.Contains ( position))
 					{
-						frontInside = false;
+						rearInside = false;
 					}
 				}
 			}
 
-			if (frontInside && backOutside)
+			if (rearInside && frontOutside)
 			{
 				return true;
 			}

@@ -689,7 +689,7 @@ public class Plane : MonoBehaviour {
 		float oppositeSize = 0;
 		
 		Vector3 offset = Vector3.zero;
-		Vector3 dir = Vector3.zero;
+		Vector3 edgeEnd = Vector3.zero;
 		
 		float sideHeight = 0;
 		float endHeight = 0;
@@ -707,7 +707,7 @@ public class Plane : MonoBehaviour {
 			endHeight = Height10;
 			
 			offset = v0;
-			dir = v1;
+			edgeEnd = v1;
 			wall = Wall0;
 			cohesion = Wall3;
 			opposite = Wall1;
@@ -724,7 +724,7 @@ public class Plane : MonoBehaviour {
 			endHeight = Height11;
 			
 			offset = v1;
-			dir = v2;
+			edgeEnd = v2;
 			wall = Wall1;
 			cohesion = Wall0;
 			opposite = Wall2;
@@ -741,7 +741,7 @@ public class Plane : MonoBehaviour {
 			endHeight = Height01;
 			
 			offset = v2;
-			dir = v3;
+			edgeEnd = v3;
 			wall = Wall2;
 			cohesion = Wall1;
 			opposite = Wall3;
@@ -758,7 +758,7 @@ public class Plane : MonoBehaviour {
 			endHeight = Height00;
 			
 			offset = v3;
-			dir = v0;
+			edgeEnd = v0;
 			wall = Wall3;
 			cohesion = Wall2;
 			opposite = Wall0;
@@ -770,12 +770,12 @@ public class Plane : MonoBehaviour {
 		}
 		
 		Vector3 v0s = offset;
-		Vector3 v1s = dir;
+		Vector3 v1s = edgeEnd;
 		
 		// The wall's lower edge is the floor at ground level, and its upper edge follows the floor
 		// corner heights, so a sloped floor gets a sloped wall top.
 		Vector3 v0e = offset+new Vector3(0,sideHeight,0);
-		Vector3 v1e = dir+new Vector3(0,endHeight,0);
+		Vector3 v1e = edgeEnd+new Vector3(0,endHeight,0);
 		
 		Vector3 v0m = v0e + (rotation*new Vector3(0,0,1));
 		Vector3 v1m = v1e + (rotation*new Vector3(0,0,1));
@@ -999,10 +999,10 @@ public class Plane : MonoBehaviour {
 
 		// Floor corners: Height00 at (0,0), Height01 at (0,Depth), Height10 at (Width,0), Height11
 		// at (Width,Depth).
-		Vector3 v0 = Vector3.zero + new Vector3(0,Height00,0);
-		Vector3 v1 = Vector3.zero + new Vector3(0,Height01,Depth);
-		Vector3 v2 = Vector3.zero + new Vector3(Width, Height10, 0);
-		Vector3 v3 = Vector3.zero + new Vector3(Width, Height11, Depth);
+		Vector3 v0 = new Vector3(0,Height00,0);
+		Vector3 v1 = new Vector3(0,Height01,Depth);
+		Vector3 v2 = new Vector3(Width, Height10, 0);
+		Vector3 v3 = new Vector3(Width, Height11, Depth);
 
 		MeshFilter mf = GetComponent<MeshFilter> ();
 		// The existing mesh asset is reused and cleared rather than replaced.
@@ -1124,21 +1124,21 @@ public class Plane : MonoBehaviour {
 		// material in use.
 		for(int i=0; i<submesh.Count; i++){
 			if(submesh[i].Count>0){
-				int finded = -1;
+				int matchIndex = -1;
 				for(int j=0; j<i; j++){
 					if(i!=j && submesh[j].Count>0 && materials[i]==materials[j]){
-						finded = j;
+						matchIndex = j;
 						break;
 					}
 				}
 
-				if(finded==-1){
+				if(matchIndex==-1){
 					// mix is keyed by the index of the first submesh using that material, and
 					// materials[key] later picks the slot's material.
 					mix.Add(i, submesh[i]);
 					subMeshCount++;
 				} else {
-					mix[finded].AddRange(submesh[i]);
+					mix[matchIndex].AddRange(submesh[i]);
 				}
 
 				newTriangles.AddRange(submesh[i]);
