@@ -102,7 +102,7 @@ public class BitmapFont : MonoBehaviour {
 					string padStr = this.Descriptor.Substring(i, next-i);
 					// Padding is four comma-separated integers in the order up, right, down, left,
 					// passed as RectOffset left, right, top, bottom.
-					string[] padStrArray = padStr.Split(char.Parse(","));
+					string[] padStrArray = padStr.Split(',');
 					this.Padding = new RectOffset(int.Parse(padStrArray[3]),int.Parse(padStrArray[1]),
 					                          int.Parse(padStrArray[0]),int.Parse(padStrArray[2]));
 					i = next;
@@ -111,7 +111,7 @@ public class BitmapFont : MonoBehaviour {
 					i += 8;
 					int next = this.Descriptor.IndexOf(" ",i);
 					string spaceStr = this.Descriptor.Substring(i, next-i);
-					string[] spaceStrArray = spaceStr.Split(char.Parse(","));
+					string[] spaceStrArray = spaceStr.Split(',');
 					this.Spacing = new Vector2(float.Parse(spaceStrArray[0]), float.Parse(spaceStrArray[1]));
 					i = next;
 				}

@@ -31,7 +31,7 @@ public class Button : MonoBehaviour {
 	    // does nothing.
 	    try {
             selectedTransform = transform.GetChild(0);
-	    }catch (Exception e)
+	    }catch (Exception)
         {
 
         }

@@ -24,8 +24,8 @@ public class ButtonSide : MonoBehaviour {
     {
         // Maps value 0..1 to frames 0..5; at 5 the border and background are hidden, so Collapse
         // ends invisible.
-        int num = (int)(value * 5.99f);
-        if (num == 5)
+        int frame = (int)(value * 5.99f);
+        if (frame == 5)
         {
             renderer.enabled = false;
             // background must be set through SetBackground before any update.
@@ -33,7 +33,7 @@ public class ButtonSide : MonoBehaviour {
         }
         else
         {
-            sprite.FrameName = "MainMenuBorder" + num + ".png";
+            sprite.FrameName = "MainMenuBorder" + frame + ".png";
             renderer.enabled = true;
             background.renderer.enabled = true;
         }

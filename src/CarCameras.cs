@@ -61,7 +61,7 @@ public class CarCameras : MonoBehaviour {
 			FixedCameras[m_currentFixedCam++].enabled = false;
 			
 			if (m_currentFixedCam < FixedCameras.Length) {
-				FixedCameras[m_currentFixedCam].enabled	= true && showFixedCams;
+				FixedCameras[m_currentFixedCam].enabled	= showFixedCams;
 			}
 			else {
 				m_currentFixedCam = -1;
@@ -69,7 +69,7 @@ public class CarCameras : MonoBehaviour {
 		}
 		else {
 			m_currentFixedCam = 0;
-			FixedCameras[m_currentFixedCam].enabled	= true && showFixedCams;
+			FixedCameras[m_currentFixedCam].enabled	= showFixedCams;
 		}
 	}
 	

@@ -44,18 +44,18 @@ public class CarSwitcher : MonoBehaviour {
             BusNum = overrideBus;
         }
 
-        int g = BusNum;
+        int busIndex = BusNum;
 
 
         // Exactly one bus stays active; every other entry in Busses is switched off.
         for (int i = 0; i < Busses.Length; i++)
         {
-            Busses[i].gameObject.SetActive(i == g);
+            Busses[i].gameObject.SetActive(i == busIndex);
         }
 
-        FindObjectOfType<MainGame>().SetPlayer(Busses[g].GetComponent<Bus>());
+        FindObjectOfType<MainGame>().SetPlayer(Busses[busIndex].GetComponent<Bus>());
 
-        FindObjectOfType<CameraRotateAround>().around = Busses[g].transform;
+        FindObjectOfType<CameraRotateAround>().around = Busses[busIndex].transform;
 
 	}
 

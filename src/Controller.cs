@@ -62,9 +62,9 @@ public class Controller : MonoBehaviour {
                 if (pos == Vector2.zero)
                 {
                     pos = FindObjectOfType<IngameMenu>().camera.WorldToScreenPoint(transform.position);
-                    Vector3 currentPos = FindObjectOfType<IngameMenu>().camera.WorldToScreenPoint(transform.position + new Vector3(0, outer.ActualWidth/2, 0));
+                    Vector3 edgePos = FindObjectOfType<IngameMenu>().camera.WorldToScreenPoint(transform.position + new Vector3(0, outer.ActualWidth/2, 0));
 
-                    pixelRadius = Vector3.Distance((Vector2)currentPos, pos);
+                    pixelRadius = Vector3.Distance((Vector2)edgePos, pos);
                     radius = outer.ActualWidth/2;
                 }
                 var offset = mouse.position - pos;

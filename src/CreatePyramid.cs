@@ -29,7 +29,7 @@ public class CreatePyramid : MonoBehaviour {
                 for (int j = 0; j < countH; j++)
                 {
                     // With size 16 this makes 16²+15²+…+1² = 1496 instances.
-                    GameObject g = (GameObject)Instantiate(prefab, transform.position + new Vector3(countY * sx * 0.5f + i * sx, countY * sy, countY * sz * 0.5f + j * sz), Quaternion.identity);
+                    Instantiate(prefab, transform.position + new Vector3(countY * sx * 0.5f + i * sx, countY * sy, countY * sz * 0.5f + j * sz), Quaternion.identity);
                 }
 
             }

@@ -53,12 +53,12 @@ public class InputManager : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		string[] keyCodes = System.Enum.GetNames (typeof(KeyCode));
+		string[] keyNames = System.Enum.GetNames (typeof(KeyCode));
 		KeyCode[] keys = (KeyCode[])System.Enum.GetValues (typeof(KeyCode));
 
 		// Layout: buttons first, then two entries per axis (negative, positive), then one per
 		// KeyCode; indices rely on this order.
-		inputs = new InputElement[NumButtons + NumAxis * 2 + keyCodes.Length];
+		inputs = new InputElement[NumButtons + NumAxis * 2 + keyNames.Length];
 
 		for( int k = 0; k < NumButtons; k++ )
 		{
@@ -79,7 +79,7 @@ public class InputManager : MonoBehaviour
 			inputs[NumButtons + k * 2 + 1].IsAxis = true;
 		}
 
-		for (int k = 0; k < keyCodes.Length; k++)
+		for (int k = 0; k < keyNames.Length; k++)
 		{
 			inputs[NumButtons + NumAxis * 2 + k] = new InputElement();
 			inputs[NumButtons + NumAxis * 2 + k].IsKey = true;
@@ -120,10 +120,10 @@ public class InputManager : MonoBehaviour
 			// before the call so the callback can register a new one, which waits for the next frame.
 			if (!triggered && OnNextInput != null && inputs[k].value > 0.9f)
 			{
-				OnTrigger a = OnNextInput;
+				OnTrigger callback = OnNextInput;
 				OnNextInput = null;
 				triggered = true;
-				a(k);
+				callback(k);
 			}
 		}
 	}

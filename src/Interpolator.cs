@@ -67,7 +67,7 @@ public class Interpolator {
 			var go = new GameObject("InterpolationUpdater"); 
 			InterpolationUpdater = go.AddComponent<InterpolationUpdater>();
 		}
-		InterpolationUpdater.GetComponent<InterpolationUpdater>().Interpolaters.Add(this);
+		InterpolationUpdater.Interpolaters.Add(this);
 		Added = true;
 	}
 
@@ -85,7 +85,7 @@ public class Interpolator {
 			var go = new GameObject("InterpolationUpdater"); 
 			InterpolationUpdater = go.AddComponent<InterpolationUpdater>();
 		}
-		InterpolationUpdater.GetComponent<InterpolationUpdater>().Interpolaters.Remove(this);
+		InterpolationUpdater.Interpolaters.Remove(this);
 		Added = false;
 	}
 

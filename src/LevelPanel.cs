@@ -96,9 +96,9 @@ public class LevelPanel : MonoBehaviour {
 	/// LevelData is indexed from 0, while PlayerData level numbers start at 1, hence the +1 on
 	/// those calls.
 	/// </summary>
-	public void SetStart(int ss) {
+	public void SetStart(int firstLevel) {
 		selectedLevel = -1;
-		startLevel = ss;
+		startLevel = firstLevel;
 		// Resetting stars & times
 		int stars = PlayerData.GetStars();
 		for(int i = 0; i < Levels.Length; i++) {
@@ -106,13 +106,11 @@ public class LevelPanel : MonoBehaviour {
 			string num = (startLevel+i+1)+"";
 			if(num.Length == 1) num = "0"+num;
 			Levels[i].FrameName = "Level"+num+".png";
-			int ts = PlayerData.GetLevelStars(i+startLevel+1);
-			Stars[i*3].enabled = ts>0;
-			Stars[i*3+1].enabled = ts>1;
-			Stars[i*3+2].enabled = ts>2;
-			string num2 = (startLevel+i+1)+"";
-			if(num2.Length == 1) num2 = "0"+num2;
-			LevelNums[i].Text = num2;;
+			int levelStars = PlayerData.GetLevelStars(i+startLevel+1);
+			Stars[i*3].enabled = levelStars>0;
+			Stars[i*3+1].enabled = levelStars>1;
+			Stars[i*3+2].enabled = levelStars>2;
+			LevelNums[i].Text = num;
 			int time = PlayerData.GetLevelTime(i+startLevel+1);
 			// A stored time of 0 means no record.
 			if(time == 0) {
@@ -123,7 +121,7 @@ public class LevelPanel : MonoBehaviour {
 			
 			// Slots past the last level are hidden.
 			if(LevelData.Levels.Count > i+startLevel) {
-				Foregrounds[i].renderer.enabled = false;
+				Foregrounds[i].enabled = false;
 				Levels[i].gameObject.SetActive(true);
 				Backgrounds[i].enabled = stars<LevelData.Levels[i+startLevel].NeededStars;
 				Locked[i].enabled = stars<LevelData.Levels[i+startLevel].NeededStars;

@@ -7,19 +7,19 @@ public class RandomBus : MonoBehaviour {
 	public Material[] materials;
 	public Material[] lowMaterials;
 
-	protected int num = 0;
+	protected int materialIndex = 0;
 
 	// Use this for initialization
 	void Start () {
 		// The 0.01 offset keeps the index below materials.Length when Random.value is 1.
-		num = (int)(Random.value * ((float)materials.Length - 0.01f));
+		materialIndex = (int)(Random.value * ((float)materials.Length - 0.01f));
 
 		RefreshQuality();
 	}
 
 	public void RefreshQuality()
 	{
-		Material mat = materials[num];
+		Material mat = materials[materialIndex];
 
 		// Above 7 every bus uses the first low material; above 5 the low version of its own paint.
 		if (QualityManager.currentQuality > 7)
@@ -27,7 +27,7 @@ public class RandomBus : MonoBehaviour {
 			mat = lowMaterials[0];
 		}else if(QualityManager.currentQuality > 5)
 		{
-			mat = lowMaterials[num];
+			mat = lowMaterials[materialIndex];
 		}
 
 		foreach (Renderer r in renderers)

@@ -17,7 +17,7 @@ public class SliderThumb : MonoBehaviour
 			{
 				Vector3 pos = GUICamera.ScreenToWorldPoint(Input.mousePosition);
 				Vector3 SliderPos = pos - Slider.transform.position;
-				Off = transform.localPosition - SliderPos;
+				dragOffset = transform.localPosition - SliderPos;
 			}
 			
 			_Selected = value;
@@ -43,14 +43,14 @@ public class SliderThumb : MonoBehaviour
 		}
 	}
 	
-	protected Vector3 Off = Vector3.zero;
+	protected Vector3 dragOffset = Vector3.zero;
 	
 	// Update is called once per frame
 	void Update () {
 		if (_Selected)
 		{
 			Vector3 pos = GUICamera.ScreenToWorldPoint(Input.mousePosition);
-			Vector3 SliderPos = pos - Slider.transform.position + Off;
+			Vector3 SliderPos = pos - Slider.transform.position + dragOffset;
 			
 			// Inverse of Slider.UpdateThumb. The Value setter clamps results dragged past either
 			// end.

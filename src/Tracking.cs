@@ -108,11 +108,11 @@ public class Tracking : MonoBehaviour {
     /// </summary>
     public static void LogEvent(string name, Dictionary<string, object> data, bool isTimed = false) {
         Initialize();
-        Dictionary<string, string> formatedData =new Dictionary<string,string>();
+        Dictionary<string, string> formattedData =new Dictionary<string,string>();
         foreach (KeyValuePair<string, object> item in data) {
-            formatedData.Add(item.Key, item.Value.ToString());
+            formattedData.Add(item.Key, item.Value.ToString());
         }
-        FlurryAndroid.logEvent(name, formatedData, isTimed);
+        FlurryAndroid.logEvent(name, formattedData, isTimed);
     }
 
     #endregion

@@ -65,7 +65,7 @@ public class Transition {
 	public int Type;
 	public int Ease;
 	
-	public Transition(int type, int ease = 0) {
+	public Transition(int type, int ease = EASEIN) {
 		Type = type;
 		Ease = ease;
 	}

@@ -4,7 +4,7 @@ public class Trophy : MonoBehaviour {
 
 	public Material alreadyMaterial;
 
-	protected int num;
+	protected int levelNum;
 	protected bool already;
 
 	void OnTriggerEnter (Collider c)
@@ -20,7 +20,7 @@ public class Trophy : MonoBehaviour {
 
 		AudioSource.PlayClipAtPoint(IngameMenu.Instance.CollectSound, Vector3.zero, PlayerData.GetSoundVolume());
 
-		PlayerData.AddTrophy(num);
+		PlayerData.AddTrophy(levelNum);
 
 		PlayerData.Save();
 
@@ -30,9 +30,9 @@ public class Trophy : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// One trophy per level, keyed by the level number.
-		num = FindObjectOfType<MainGame>().LevelNum;
+		levelNum = FindObjectOfType<MainGame>().LevelNum;
 
-		already = PlayerData.GetTrophy(num);
+		already = PlayerData.GetTrophy(levelNum);
 
 		if (already)
 		{
