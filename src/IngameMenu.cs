@@ -250,8 +250,7 @@ public class IngameMenu : MonoBehaviour
     {
         string numToString = number + "";
         string temp = "";
-        int pos = 0;
-        pos = numToString.Length - 3;
+        int pos = numToString.Length - 3;
         while (pos > 0)
         {
             temp = "." + numToString.Substring(pos, 3) + temp;
@@ -666,8 +665,8 @@ public class IngameMenu : MonoBehaviour
     {
 		// The tilt value is used as an angle in degrees: the left icon turns by it and the right
 		// icon turns by its negative, so the two mirror each other.
-		LeftTilt.transform.localRotation = Quaternion.AngleAxis (PlayerData.GetInputTilt(), new Vector3 (0, 0, 1));
-		RightTilt.transform.localRotation = Quaternion.AngleAxis (-PlayerData.GetInputTilt(), new Vector3 (0, 0, 1));
+		LeftTilt.transform.localRotation = Quaternion.AngleAxis (PlayerData.GetInputTilt(), Vector3.forward);
+		RightTilt.transform.localRotation = Quaternion.AngleAxis (-PlayerData.GetInputTilt(), Vector3.forward);
 
         // Music fades out over 1 s while the loading background shows and fades back in over 1 s
         // after it goes.
@@ -907,9 +906,7 @@ public class IngameMenu : MonoBehaviour
 		if(Input.GetMouseButtonUp(0) && !MenuInterpolator.running)
 		{
 			RaycastHit hit;
-			hit = new RaycastHit();
 			
-			Ray ray = camera.ScreenPointToRay(Input.mousePosition);
 			// Buttons are hit-tested with this object's camera against physics colliders, so a
 			// button needs an enabled collider. HideButton turns it off.
 			if(Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit))
@@ -942,9 +939,7 @@ public class IngameMenu : MonoBehaviour
         // Touch
         foreach (Touch touch in Input.touches)
         {
-            Vector2 position = touch.position;
             RaycastHit hit;
-            hit = new RaycastHit();
             if (Physics.Raycast(camera.ScreenPointToRay(touch.position), out hit))
             {
                 if (hit.collider.GetComponent<Controller>() != null)
@@ -958,9 +953,7 @@ public class IngameMenu : MonoBehaviour
         if(Input.GetMouseButtonDown(0) && !MenuInterpolator.running)
         {
             RaycastHit hit;
-            hit = new RaycastHit();
 
-            Ray ray = camera.ScreenPointToRay(Input.mousePosition);
             if (Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit))
             {
 				// Slider thumbs take the press before buttons do, so a thumb on top of a button

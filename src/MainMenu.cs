@@ -33,7 +33,7 @@ public class MainMenu : MonoBehaviour
     protected Interpolator LogoInterpolator;
     protected Interpolator MoneyInterpolator;
     protected Interpolator CarStatsInterpolator;
-    protected Interpolator CarMoveInterpoaltor;
+    protected Interpolator CarMoveInterpolator;
     protected Interpolator AchievementInterpolator;
     protected Interpolator LevelsInterpolator;
     protected Interpolator LevelsMoveInterpolator;
@@ -247,27 +247,27 @@ public class MainMenu : MonoBehaviour
         // next and pays 1000, 1 means Silver pays 2500, 2 means Gold pays 5000, and 3 means all
         // medals are earned, so no description or reward is shown.
         var score = PlayerData.GetMedal(Achievements[ind]);
-        var mdl = "Bronze";
+        var nextMedal = "Bronze";
         var points = 1000;
         if (score == 1)
         {
-            mdl = "Silver";
+            nextMedal = "Silver";
             points = 2500;
         }
         if (score == 2)
         {
-            mdl = "Gold";
+            nextMedal = "Gold";
             points = 5000;
         }
         if (score == 3)
         {
-            mdl = string.Empty;
+            nextMedal = string.Empty;
         }
         AchievementTitle.Text = LanguageTable.GetText("Achievement." + Achievements[ind]+ ".Title");
-        if (mdl!=string.Empty)
+        if (nextMedal!=string.Empty)
         {
-            AchievementText.Text = LanguageTable.GetText("Achievement." + Achievements[ind] + "." + mdl + "Description");
-            AchievementMoneyText.Text = AddPoints(points)+string.Empty;
+            AchievementText.Text = LanguageTable.GetText("Achievement." + Achievements[ind] + "." + nextMedal + "Description");
+            AchievementMoneyText.Text = AddPoints(points);
             AchievementMoneyText.transform.GetChild(0).renderer.enabled = true;
         }else
         {
@@ -323,11 +323,11 @@ public class MainMenu : MonoBehaviour
             // vertically. For example, i = 7 gives row 1, column 2, placed at (13, -7.5).
             for (int i = 0; i < Achievements.Length; i++)
             {
-                var yg = Mathf.FloorToInt(i/5f);
-                var xg = i - yg*5;
+                var row = Mathf.FloorToInt(i/5f);
+                var column = i - row*5;
                 var medal = (GameObject) Instantiate(MedalPrefab);
                 medal.transform.parent = Medals.transform;
-                medal.transform.localPosition = new Vector3(6.5f*xg, -7.5f*yg, 0);
+                medal.transform.localPosition = new Vector3(6.5f*column, -7.5f*row, 0);
                 medal.SetActive(true);
                 var medalbut = medal.AddComponent<SimpleButton>();
                 // Data carries the achievement index back to SelectAchievement.
@@ -374,9 +374,9 @@ public class MainMenu : MonoBehaviour
             Buttons["Buy"].OnClick = BuyCar;
             Buttons["Select"].OnClick = SelectCar;
             Buttons["Trophies"].OnClick = OpenMedals;
-            CarMoveInterpoaltor = new Interpolator(Transition.QUAD_EASEOUT);
-            CarMoveInterpoaltor.OnUpdate = CarMove;
-            CarMoveInterpoaltor.OnComplete = CarMoveComplete;
+            CarMoveInterpolator = new Interpolator(Transition.QUAD_EASEOUT);
+            CarMoveInterpolator.OnUpdate = CarMove;
+            CarMoveInterpolator.OnComplete = CarMoveComplete;
             AchievementInterpolator = new Interpolator(Transition.QUAD_EASEOUT);
             AchievementInterpolator.OnUpdate = UpdateAchievements;
 
@@ -711,8 +711,7 @@ public class MainMenu : MonoBehaviour
         {
             loadingLevel = true;
             int LevelID = LevelPanel.GetComponent<LevelPanel>().startLevel + LevelPanel.GetComponent<LevelPanel>().selectedLevel;
-            var ll = GameObject.FindObjectOfType<LevelLoader>();
-            ll.LoadLevel(LevelID+1, false);
+            GameObject.FindObjectOfType<LevelLoader>().LoadLevel(LevelID+1, false);
         }
         else
         {
@@ -869,13 +868,13 @@ public class MainMenu : MonoBehaviour
     /// Switches the shown colour of the garage bus. The data is the colour index, which matches the
     /// swatch order.
     /// </summary>
-    void ChangeColor(object a)
+    void ChangeColor(object data)
     {
         Time.timeScale = 1;
         AudioSource.PlayClipAtPoint(ClickSound, Vector3.zero, PlayerData.GetSoundVolume());
         Time.timeScale = 0;
         Cars[GarageCar].Colors[GarageColor].SetActive(false);
-        var ind = (int)a;
+        var ind = (int)data;
         CurrentColors[GarageColor].SetSelected(false);
         GarageColor = ind;
         CurrentColors[ind].SetSelected(true);
@@ -908,7 +907,7 @@ public class MainMenu : MonoBehaviour
         var car = Cars[SelectedCar];
         car.Colors[SelectedColor].SetActive(true);
         ShownCar = car.gameObject;
-        ShownCar.transform.localPosition = new Vector3(0, 0, 0);
+        ShownCar.transform.localPosition = Vector3.zero;
     }
 
 
@@ -917,35 +916,35 @@ public class MainMenu : MonoBehaviour
     /// </summary>
     void PreviousCar()
     {
-        if (CarMoveInterpoaltor.running) return;
-        var num = GarageCar - 1;
-        if (num < 0)
+        if (CarMoveInterpolator.running) return;
+        var carId = GarageCar - 1;
+        if (carId < 0)
         {
-            num += Cars.Count;
+            carId += Cars.Count;
         }
         MoveCarLeft = false;
-        MoveCar(num);
+        MoveCar(carId);
     }
 
     void NextCar()
     {
-        if (CarMoveInterpoaltor.running) return;
-        int num = GarageCar + 1;
-        if (num >= Cars.Count)
+        if (CarMoveInterpolator.running) return;
+        int carId = GarageCar + 1;
+        if (carId >= Cars.Count)
         {
-            num -= Cars.Count; 
+            carId -= Cars.Count; 
         }
         MoveCarLeft = true;
-        MoveCar(num);
+        MoveCar(carId);
     }
 
     /// <summary>
-    /// Starts the swap to bus num. The colour picker closes first because its swatches belong to
+    /// Starts the swap to bus carId. The colour picker closes first because its swatches belong to
     /// the old bus. The incoming bus shows the selected colour if it is the selected bus, and
     /// colour 0 otherwise. GarageCar is updated right away, so the stats and buttons show the new
     /// bus while it slides in.
     /// </summary>
-    void MoveCar(int num)
+    void MoveCar(int carId)
     {
         Time.timeScale = 1;
         AudioSource.PlayClipAtPoint(SwoshSound, Vector3.zero, PlayerData.GetSoundVolume());
@@ -956,17 +955,17 @@ public class MainMenu : MonoBehaviour
         }
 
         GarageStartMove = Vector3.zero;
-        NextCarObject = Cars[num].gameObject;
+        NextCarObject = Cars[carId].gameObject;
         var col = 0;
-        if (SelectedCar == num)
+        if (SelectedCar == carId)
         {
             col = SelectedColor;
         }
         NextCarObject.GetComponent<CarStats>().Colors[col].SetActive(true);
-        CarMoveInterpoaltor.value = 0;
-        CarMoveInterpoaltor.To(1, 0.5f);
+        CarMoveInterpolator.value = 0;
+        CarMoveInterpolator.To(1, 0.5f);
         GarageFlipBack.Stop();
-        GarageCar = num;
+        GarageCar = carId;
         GarageColor = col;
         UpdateCarStats();
         UpdateGarageButtons();
@@ -1300,7 +1299,7 @@ public class MainMenu : MonoBehaviour
         HideCarStats();
         HideGarageArrows();
         UpdateSides();
-        CarMoveInterpoaltor.Stop();
+        CarMoveInterpolator.Stop();
         GarageFlipBack.Stop();
         GarageFlipbackDistance = 0f;
         GarageStartMove = Vector3.zero;
@@ -1326,16 +1325,16 @@ public class MainMenu : MonoBehaviour
         {
             // If either select button is already on screen, the swap between them happens
             // instantly rather than animated.
-            var hidden = Buttons["Selected"].Visible || Buttons["Select"].Visible;
+            var instant = Buttons["Selected"].Visible || Buttons["Select"].Visible;
             if (SelectedCar == GarageCar && SelectedColor == GarageColor)
             {
-                ShowButton("Selected", hidden);
-                HideButton("Select", hidden);
+                ShowButton("Selected", instant);
+                HideButton("Select", instant);
             }
             else
             {
-                ShowButton("Select", hidden);
-                HideButton("Selected", hidden);
+                ShowButton("Select", instant);
+                HideButton("Selected", instant);
             }
             HideButton("Buy",false);
             Price.gameObject.SetActive(false);
@@ -1609,8 +1608,8 @@ public class MainMenu : MonoBehaviour
     void Update()
     {
         // The two tilt icons mirror each other by the saved tilt angle about the Z axis.
-        LeftTilt.transform.localRotation = Quaternion.AngleAxis(PlayerData.GetInputTilt(), new Vector3(0,0,1));
-        RightTilt.transform.localRotation = Quaternion.AngleAxis(-PlayerData.GetInputTilt(), new Vector3(0, 0, 1));
+        LeftTilt.transform.localRotation = Quaternion.AngleAxis(PlayerData.GetInputTilt(), Vector3.forward);
+        RightTilt.transform.localRotation = Quaternion.AngleAxis(-PlayerData.GetInputTilt(), Vector3.forward);
         if (loadingLevel)
         {
             // At 2 per unscaled second, a full fade in or out takes 0.5 s. Unscaled time is used
@@ -1634,17 +1633,17 @@ public class MainMenu : MonoBehaviour
         // Music peaks at 75% of the saved music volume.
         Music.audio.volume = PlayerData.GetMusicVolume()*0.75f*musicPhase;
         var origSize = 9.0f/16.0f;
-        var sz = (float) camera.pixelHeight/camera.pixelWidth;
+        var heightToWidth = camera.pixelHeight/camera.pixelWidth;
         // Moves the buses further away on screens taller than 16:9. For example, at 1024x768, h/w
         // is 0.75, and 0.75 - 0.5625 = 0.1875, so z = 36.875. At exactly 16:9, z is 35.
-        var pos = 35 + (sz - origSize)*10;
+        var carsZ = 35 + (heightToWidth - origSize)*10;
 
-        if (CarsObject.transform.position.z != pos)
+        if (CarsObject.transform.position.z != carsZ)
         {
-            CarsObject.transform.position = new Vector3(-0.75f, CarsObject.transform.position.y, pos);
+            CarsObject.transform.position = new Vector3(-0.75f, CarsObject.transform.position.y, carsZ);
         }
 
-        var caspect = camera.pixelWidth/(float) camera.pixelHeight;
+        var caspect = camera.pixelWidth/camera.pixelHeight;
 
         // Shifts the stars counter left on wider screens. For example, at 16:9 the aspect is about
         // 1.778, and 1.778 / 1.3328 is about 1.334, so x is about -12.75 - 4.0 = -16.75.
@@ -1666,7 +1665,6 @@ public class MainMenu : MonoBehaviour
         if (Input.GetMouseButtonUp(0) && !MenuInterpolator.running)
         {
             RaycastHit hit;
-            hit = new RaycastHit();
             if (Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit))
             {
                 if (hit.collider.transform == CurrentMouseDown)
@@ -1771,7 +1769,7 @@ public class MainMenu : MonoBehaviour
                     if (LevelFlipBack.running)
                     {
                         // When a drag starts while an ease-back is running, it picks up from the
-                        // bus's current position. The start point is moved back by that offset in
+                        // panel's current position. The start point is moved back by that offset in
                         // pixels, so the content does not jump.
                         LevelFlipbackDistance = (1 - LevelFlipBack.value) * LevelFlipbackDistance;
                         LevelFlipBack.Stop();
@@ -1780,7 +1778,7 @@ public class MainMenu : MonoBehaviour
                     LevelStartMove = Input.mousePosition + new Vector3(-LevelFlipbackDistance / LevelMoveFactor * camera.pixelWidth, 0, 0);
                 }
             }
-            if (GarageOpened && !CarMoveInterpoaltor.running)
+            if (GarageOpened && !CarMoveInterpolator.running)
             {
 
                 if (Input.mousePosition.x < camera.pixelWidth*0.85f)
@@ -1797,7 +1795,6 @@ public class MainMenu : MonoBehaviour
 
 
             RaycastHit hit;
-            hit = new RaycastHit();
             if (Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit))
             {
                 // A slider thumb takes the press instead of a button, so pressing a thumb never
