@@ -56,13 +56,13 @@ public static class LevelScene
 		QualityManager quality = Assets.Make("QualityManager", null).AddComponent<QualityManager>();
 		quality.QualityLevels = new List<string> { "Fantastic", "Beautiful", "Good", "Simple+", "Simple", "Fast+", "Fast", "Fastest+", "Fastest" };
 		quality.Materials = new List<Material> { terrain };
-		quality.SubMaterials = new List<QualityManager.List0> { new QualityManager.List0 { list = { Assets.Material("TerrainMedium"), Assets.Material("TerrainLow") } } };
-		quality.SubMaterialsNums = new List<QualityManager.List1> { new QualityManager.List1 { list = { 1, 3 } } };
-		quality.Renderers = new List<QualityManager.List2> { new QualityManager.List2 { list = { ground } } };
-		quality.RenderersIndex = new List<QualityManager.List1> { new QualityManager.List1 { list = { 1 } } };
-		quality.DisableObjects = new List<QualityManager.List3>();
+		quality.SubMaterials = new List<QualityManager.MaterialList> { new QualityManager.MaterialList { list = { Assets.Material("TerrainMedium"), Assets.Material("TerrainLow") } } };
+		quality.SubMaterialsNums = new List<QualityManager.IntList> { new QualityManager.IntList { list = { 1, 3 } } };
+		quality.Renderers = new List<QualityManager.RendererList> { new QualityManager.RendererList { list = { ground } } };
+		quality.RenderersIndex = new List<QualityManager.IntList> { new QualityManager.IntList { list = { 1 } } };
+		quality.DisableObjects = new List<QualityManager.GameObjectList>();
 		for (int i = 0; i < 9; i++)
-			quality.DisableObjects.Add(new QualityManager.List3());
+			quality.DisableObjects.Add(new QualityManager.GameObjectList());
 		quality.DisableObjects[1].list.Add(Assets.Quad("Trees", null, 20, 0, 30).gameObject);
 		quality.DisableObjects[2].list.Add(Assets.Quad("Grass", null, -20, 0, 30).gameObject);
 		RandomBus parked = Assets.Quad("ParkedBus", null, 12, 1.5f, 40).gameObject.AddComponent<RandomBus>();

@@ -121,7 +121,7 @@ public static class MainMenuScene
 		QualityManager q = Assets.Make("QualityManager", null).AddComponent<QualityManager>();
 		q.Materials = new List<Material>();
 		q.Busses = new List<RandomBus>();
-		q.DisableObjects = new List<QualityManager.List3>();
+		q.DisableObjects = new List<QualityManager.GameObjectList>();
 		q.QualityLevels = new List<string> { "Good", "Simple", "Fastest" };
 		Assets.Make("InputManager", null).AddComponent<InputManager>();
 		Popup(t);

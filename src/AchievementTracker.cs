@@ -144,9 +144,9 @@ public class AchievementTracker : MonoBehaviour {
 		// Assumes 10 categories of 10 colours.
 		for (int Category = 0; Category < 10; Category++)
 		{
-			for (int Bus = 0; Bus < 10; Bus++)
+			for (int BusColor = 0; BusColor < 10; BusColor++)
 			{
-				if (PlayerData.IsBusColorBought(Category, Bus))
+				if (PlayerData.IsBusColorBought(Category, BusColor))
 				{
 					BussesBought++;
 				}
@@ -162,9 +162,9 @@ public class AchievementTracker : MonoBehaviour {
 		Star = PlayerData.GetStars();
 		
 		Trophies = 0;
-		for (int Trophie = 0; Trophie < 50; Trophie++)
+		for (int TrophyNum = 0; TrophyNum < 50; TrophyNum++)
 		{
-			if (PlayerData.GetTrophy(Trophie))
+			if (PlayerData.GetTrophy(TrophyNum))
 				Trophies++;
 		}
 	}

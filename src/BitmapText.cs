@@ -111,7 +111,7 @@ public class BitmapText : MonoBehaviour {
 		BitmapFontCharacter prevChar = null;
 		
 		// Scales font pixels to world units. CharHeight 1 with Size 32 gives 1/32 per pixel.
-		float yOffs = (float)this.CharHeight / (float)this.Font.Size;
+		float yOffs = this.CharHeight / (float)this.Font.Size;
 		float extraSpacing = (this.Font.Padding.left + this.Font.Padding.right);
 		
 		float trueWidth = 0;
@@ -177,14 +177,10 @@ public class BitmapText : MonoBehaviour {
 			verts[i * 4 + 2] = new Vector3(thisOffset.x, thisOffset.y - size.y, 0);
 			verts[i * 4 + 3] = new Vector3(thisOffset.x + size.x, thisOffset.y - size.y, 0);
 			
-			float col = (float)i / 40;
-			if (col > 1)
-				col = 1;
-
-			colours[i * 4] = new Color(1,1,1,1);
-			colours[i * 4 + 1] = new Color(1,1,1,1);
-			colours[i * 4 + 2] = new Color(1,1,1,1);
-			colours[i * 4 + 3] = new Color(1,1,1,1);
+			colours[i * 4] = Color.white;
+			colours[i * 4 + 1] = Color.white;
+			colours[i * 4 + 2] = Color.white;
+			colours[i * 4 + 3] = Color.white;
 			
 			uvs[i * 4] = thisChar.UV0;
 			uvs[i * 4 + 1] = new Vector2(thisChar.UV1.x, thisChar.UV0.y);
@@ -247,12 +243,6 @@ public class BitmapText : MonoBehaviour {
             this.renderer.sharedMaterial = this.Font.Material;
             UsedMaterial = this.renderer.sharedMaterial;
 		}
-		
-		// The yOffs and thisOffs values here are not used by the rebuild.
-		float yOffs = (float)this.CharHeight / (float)this.Font.Size;
-		float thisOffs = yOffs * (float)this.Font.Base;
-
-		Vector3 fontOffset = new Vector3(0,this.CharHeight - thisOffs,0);
 		
 		// In the editor, the mesh is rebuilt every frame so inspector edits show at once.
 		if (this.lastHeight != this.CharHeight || this.shownText != this.Text || !Application.isPlaying)

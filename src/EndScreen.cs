@@ -144,19 +144,18 @@ public class EndScreen : MonoBehaviour {
         Phase = 0;
 
         MainGame g = MainGame.Instance;
-        int nextStarget = 0;
+        int neededStars = 0;
         // LevelNum is used directly as the index of the next level, so Levels appears to be
         // zero-based while LevelNum counts from one; past the last level the threshold stays 0.
         if (LevelData.Levels.Count > g.LevelNum)
         {
-            Level nextLevel = LevelData.Levels[g.LevelNum];
-            nextStarget = nextLevel.NeededStars;
+            neededStars = LevelData.Levels[g.LevelNum].NeededStars;
         }
 
         // Too few total stars locks Next and shows how many are needed.
-        if (PlayerData.GetStars() < nextStarget)
+        if (PlayerData.GetStars() < neededStars)
         {
-            StarsNeeded.Text = nextStarget + string.Empty;
+            StarsNeeded.Text = neededStars + string.Empty;
             CanAdvance = false;
         }
 
@@ -539,9 +538,7 @@ public class EndScreen : MonoBehaviour {
     {
         string num = "" + number;
         string res = "";
-        int i = 0;
-
-        i = num.Length - 3;
+        int i = num.Length - 3;
         for (; i > 0; i -= 3)
         {
             res = "." + num.Substring(i, 3) + res;

@@ -456,8 +456,8 @@ public class JALRAVEX_Sprite : MonoBehaviour {
         if (_TextureAtlas == null && _TextureAtlasName != string.Empty) {
             // Assumes a JALRAVEX_Textures object exists in the scene; without one the loop below
             // throws.
-            JALRAVEX_Textures Textures = FindObjectOfType(typeof(JALRAVEX_Textures)) as JALRAVEX_Textures;
-            foreach (JALRAVEX_TextureAtlas TexAtlas in Textures.TextureAtlases) {
+            JALRAVEX_Textures SceneTextures = FindObjectOfType(typeof(JALRAVEX_Textures)) as JALRAVEX_Textures;
+            foreach (JALRAVEX_TextureAtlas TexAtlas in SceneTextures.TextureAtlases) {
                 if (TexAtlas.name == _TextureAtlasName) { _TextureAtlas = TexAtlas; break; }
             }
         }
@@ -536,9 +536,9 @@ public class JALRAVEX_Sprite : MonoBehaviour {
                     }
 
                     MeshFilter TmpMeshFilter = GetComponent<MeshFilter>();
-                    Mesh Temp = TmpMeshFilter.sharedMesh;
-                    if (Temp == null)
-                        Temp = new Mesh();
+                    Mesh QuadMesh = TmpMeshFilter.sharedMesh;
+                    if (QuadMesh == null)
+                        QuadMesh = new Mesh();
 
                     if (FlipHorizontal == true) {
                         // Mirroring the origin keeps the sprite on the same side after the vertex
@@ -609,24 +609,24 @@ public class JALRAVEX_Sprite : MonoBehaviour {
                     // Swapping each row's vertices mirrors the quad while the UVs stay in their
                     // fixed order.
                     if (FlipHorizontal == true) {
-                        Temp.vertices = new Vector3[] { vert2, vert1, vert4, vert3 };
+                        QuadMesh.vertices = new Vector3[] { vert2, vert1, vert4, vert3 };
                     } else {
-                        Temp.vertices = new Vector3[] { vert1, vert2, vert3, vert4 };
+                        QuadMesh.vertices = new Vector3[] { vert1, vert2, vert3, vert4 };
                     }
 
                     // Swapping vertices reverses winding, so the triangle order is swapped too to
                     // keep the face toward the camera unless FlipNormals is set.
                     if (FlipNormals == true) {
                         if (FlipHorizontal == true) {
-                            Temp.triangles = new int[] { 0, 1, 2, 3, 2, 1 };
+                            QuadMesh.triangles = new int[] { 0, 1, 2, 3, 2, 1 };
                         } else {
-                            Temp.triangles = new int[] { 2, 1, 0, 1, 2, 3 };
+                            QuadMesh.triangles = new int[] { 2, 1, 0, 1, 2, 3 };
                         }
                     } else {
                         if (FlipHorizontal == true) {
-                            Temp.triangles = new int[] { 2, 1, 0, 1, 2, 3 };
+                            QuadMesh.triangles = new int[] { 2, 1, 0, 1, 2, 3 };
                         } else {
-                            Temp.triangles = new int[] { 0, 1, 2, 3, 2, 1 };
+                            QuadMesh.triangles = new int[] { 0, 1, 2, 3, 2, 1 };
                         }
                     }
 
@@ -635,15 +635,15 @@ public class JALRAVEX_Sprite : MonoBehaviour {
                     // frames from bleeding in.
                     if (PixelPerfect == true) { PPX = 1f / (TextureAtlas.TextureImages[Texture.AtlasNumber]).width; PPY = 1f / (TextureAtlas.TextureImages[Texture.AtlasNumber]).height; }
 
-                    Temp.uv = new Vector2[] { 
+                    QuadMesh.uv = new Vector2[] { 
                         new Vector2(Texture.UVX + (PPX) + ClipX * Texture.UVW, Texture.UVY - (PPY) + Texture.UVH * ClipHeight),
                         new Vector2(Texture.UVX - (PPX) + Texture.UVW * ClipWidth, Texture.UVY - (PPY) + Texture.UVH * ClipHeight),
                         new Vector2(Texture.UVX + (PPX) + ClipX * Texture.UVW, Texture.UVY + (PPY) + ClipY * Texture.UVH),
                         new Vector2(Texture.UVX - (PPX) + Texture.UVW * ClipWidth, Texture.UVY + (PPY) + ClipY * Texture.UVH)
                     };
-                    Temp.RecalculateBounds();
-                    Temp.RecalculateNormals();
-                    TmpMeshFilter.sharedMesh = Temp;
+                    QuadMesh.RecalculateBounds();
+                    QuadMesh.RecalculateNormals();
+                    TmpMeshFilter.sharedMesh = QuadMesh;
                     this.changed = false;
                     if (Application.isPlaying) this.enabled = false;
                 }

@@ -23,7 +23,7 @@ public class LevelLoader : MonoBehaviour {
 	public static LevelLoader Instance;
 	protected float loadLevelTimer;
 
-	protected float LagCompensy = 0;
+	protected float lagTime = 0;
 	protected float waitingTimer = 0;
 
 	// Use this for initialization
@@ -40,8 +40,8 @@ public class LevelLoader : MonoBehaviour {
 			Phase = 1;
 			Loader.enabled = true;
 			Background.enabled = true;
-			Loader.sharedMaterial.SetColor("_Color", new Color(1, 1, 1, 1));
-			Background.sharedMaterial.SetColor("_Color", new Color(1, 1, 1, 1));
+			Loader.sharedMaterial.SetColor("_Color", Color.white);
+			Background.sharedMaterial.SetColor("_Color", Color.white);
 
 			LoadingScreen.gameObject.SetActive(true);
 		}else
@@ -66,15 +66,15 @@ public class LevelLoader : MonoBehaviour {
 
 		NeedAd = showAdvertisment;
 
-		string str = "" + num;
+		string levelText = "" + num;
 
 		// Pads to two digits, so 7 loads scene "Level07" and 12 loads "Level12".
-		if( str.Length == 1)
+		if( levelText.Length == 1)
 		{
-			str = "0" + str;
+			levelText = "0" + levelText;
 		}
 
-		CurrentLoader = Application.LoadLevelAsync("Level" + str);
+		CurrentLoader = Application.LoadLevelAsync("Level" + levelText);
 		// The scene is held back until the fade and the ad are done.
 		CurrentLoader.allowSceneActivation = false;
 		ShowLoadingScreen = true;
@@ -83,8 +83,6 @@ public class LevelLoader : MonoBehaviour {
 		{
 			Advertisment.OnComplete = CompleteAd;
 		}
-
-		return;
 	}
 
 	void CompleteAd()
@@ -111,8 +109,6 @@ public class LevelLoader : MonoBehaviour {
 		{
 			Advertisment.OnComplete = CompleteAd;
 		}
-		
-		return;
 	}
 
 	void Update ()
@@ -121,8 +117,8 @@ public class LevelLoader : MonoBehaviour {
 		// not jump the fade.
 		if (Time.unscaledDeltaTime > 0.1f)
 		{
-			LagCompensy += Time.unscaledDeltaTime;
-			if (LagCompensy < 10)
+			lagTime += Time.unscaledDeltaTime;
+			if (lagTime < 10)
 			{
 				return;
 			}
@@ -196,9 +192,9 @@ public class LevelLoader : MonoBehaviour {
 			float phase1 = Mathf.Clamp( Phase * 2f, 0, 1 );
 			float phase2 = Mathf.Clamp( (Phase - 0.5f) * 2f, 0, 1 );
 
-			Background.renderer.sharedMaterial.SetColor("_Color", new Color(0, 0, 0, phase1));
+			Background.sharedMaterial.SetColor("_Color", new Color(0, 0, 0, phase1));
 			Background.enabled = phase1 > 0;
-			Loader.renderer.sharedMaterial.SetColor("_Color", new Color(1, 1, 1, phase2));
+			Loader.sharedMaterial.SetColor("_Color", new Color(1, 1, 1, phase2));
 			Loader.enabled = phase2 > 0;
 		}
 	}

@@ -63,7 +63,7 @@ public class MainGame : MonoBehaviour
 
 		CollectedMoney = 0;
 		Instance = this;
-		string text = LanguageTable.GetText("ReverseParking");
+		LanguageTable.GetText("ReverseParking");
 
 		// Only german shows km/h; every other language shows mph.
 		SpeedConversionNum = LanguageTable.CurrentLanguage == "german" ? 0 : 1;
@@ -322,23 +322,23 @@ public class MainGame : MonoBehaviour
 	protected string ParseTime(int time)
 	{
 		// 125 seconds gives "02:05".
-		int minutes = Mathf.FloorToInt ((float)(time / 60));
+		int minutes = Mathf.FloorToInt (time / 60);
 		int seconds = time - minutes * 60;
 
-		string str = "" + minutes;
-		string str2 = "" + seconds;
+		string minuteText = "" + minutes;
+		string secondText = "" + seconds;
 
-		if (str.Length == 1) {
-			str = "0" + str;
+		if (minuteText.Length == 1) {
+			minuteText = "0" + minuteText;
 		}
 
-		if (str2.Length == 1) {
-			str2 = "0" + str2;
+		if (secondText.Length == 1) {
+			secondText = "0" + secondText;
 		}
 
 
 
-		return str + ":" + str2;
+		return minuteText + ":" + secondText;
 	}
 
 

@@ -38,35 +38,35 @@ public class Medal : MonoBehaviour {
 	/// </summary>
 	public static void AddMedal(string Name, int Level)
 	{
-		int AchievementLevel = PlayerData.GetMedal(Name);
+		int storedLevel = PlayerData.GetMedal(Name);
 		
 		
 		
-		if (AchievementLevel < Level)
+		if (storedLevel < Level)
 		{
 			Tracking.Achievement(Name, Level);
 			// Stored before paying out, so a nested call coming back through CheckAchievements
 			// sees the new level and pays nothing twice.
 			PlayerData.SetMedal(Name, Level);
 			
-			for (int Count = AchievementLevel+1; Count <= Level; Count++)
+			for (int grantedLevel = storedLevel+1; grantedLevel <= Level; grantedLevel++)
 			{
-				int Money = 1000;
-				if (Count == 2)
-					Money = 2500;
-				if (Count == 3)
-					Money = 5000;
+				int reward = 1000;
+				if (grantedLevel == 2)
+					reward = 2500;
+				if (grantedLevel == 3)
+					reward = 5000;
 				
 				// AddMoney runs CheckAchievements again, which can re-enter AddMedal for other
 				// medals while this loop is still running.
-				AchievementTracker.AddMoney(Money);
-				PlayerData.AddMoney(Money);
+				AchievementTracker.AddMoney(reward);
+				PlayerData.AddMoney(reward);
 			
-				WaitingMedal waiting = new WaitingMedal();
-				waiting.Name = Name;
-				waiting.Level = Count;
+				WaitingMedal entry = new WaitingMedal();
+				entry.Name = Name;
+				entry.Level = grantedLevel;
 				
-				Medal.waiting.Add(waiting);
+				Medal.waiting.Add(entry);
 				
 			}
 			
@@ -263,12 +263,12 @@ public class Medal : MonoBehaviour {
 		
 		// value 0 puts the popup 15 above the view top and value 1 puts it at y 0. With
 		// orthographicSize 5 it moves from y 20 to y 0.
-		transform.position = new Vector3(GUICamera.transform.position.x, GUICamera.orthographicSize + 15f - (15f + GUICamera.orthographicSize / 1f) * value, transform.position.z);
+		transform.position = new Vector3(GUICamera.transform.position.x, GUICamera.orthographicSize + 15f - (15f + GUICamera.orthographicSize) * value, transform.position.z);
 	}
 	
 	protected float BorderPhase = 0f;
 	protected float Flag0Phase = 0f;
-	protected float Flag1Phase = (float)Math.PI;
+	protected float Flag1Phase = Mathf.PI;
 	protected Material SunMaterial = null;
 	
 	protected float ShowTimer = 0f;
@@ -327,11 +327,11 @@ public class Medal : MonoBehaviour {
 			Flag0Phase += Time.unscaledDeltaTime;
 			Flag1Phase += Time.unscaledDeltaTime * 1.2f;
 			
-			Border.transform.rotation = Quaternion.AngleAxis(BorderPhase * 20f, new Vector3(0, 0, 1));
-			Sun.transform.rotation = Quaternion.AngleAxis(-BorderPhase * 20f, new Vector3(0, 0, 1));
+			Border.transform.rotation = Quaternion.AngleAxis(BorderPhase * 20f, Vector3.forward);
+			Sun.transform.rotation = Quaternion.AngleAxis(-BorderPhase * 20f, Vector3.forward);
 			
-			Flag0.transform.rotation = Quaternion.AngleAxis(-10f + Mathf.Sin(Flag0Phase) * 4f, new Vector3(0, 0, 1));
-			Flag1.transform.rotation = Quaternion.AngleAxis(10f + Mathf.Cos(Flag1Phase) * 4f, new Vector3(0, 0, 1));
+			Flag0.transform.rotation = Quaternion.AngleAxis(-10f + Mathf.Sin(Flag0Phase) * 4f, Vector3.forward);
+			Flag1.transform.rotation = Quaternion.AngleAxis(10f + Mathf.Cos(Flag1Phase) * 4f, Vector3.forward);
 			
 			ShowTimer += Time.unscaledDeltaTime;
 			

@@ -7,13 +7,13 @@ public partial class QualityManager : MonoBehaviour
     public bool FindMaterials;
     public static int currentQuality = 0;
     public List<Material> Materials;
-    public List<List0> SubMaterials;
-    public List<List1> SubMaterialsNums;
-    public List<List1> RenderersIndex;
-    public List<List2> Renderers;
+    public List<MaterialList> SubMaterials;
+    public List<IntList> SubMaterialsNums;
+    public List<IntList> RenderersIndex;
+    public List<RendererList> Renderers;
     public List<RandomBus> Busses;
     public List<string> QualityLevels;
-    public List<List3> DisableObjects;
+    public List<GameObjectList> DisableObjects;
 
     protected bool NoAuto;
     protected float penaltyScore;
@@ -91,10 +91,10 @@ public partial class QualityManager : MonoBehaviour
             int best = -1;
             for (int j = 0; j < SubMaterials[i].list.Count; j++)
             {
-                int num = SubMaterialsNums[i].list[j];
-                if (num <= currentQuality && num > best)
+                int minQuality = SubMaterialsNums[i].list[j];
+                if (minQuality <= currentQuality && minQuality > best)
                 {
-                    best = num;
+                    best = minQuality;
                     mat = SubMaterials[i].list[j];
                 }
             }
@@ -123,28 +123,28 @@ public partial class QualityManager : MonoBehaviour
     }
 
     [System.Serializable]
-    public class List0
+    public class MaterialList
     {
 
         public List<Material> list = new List<Material>();
     }
 
     [System.Serializable]
-    public class List1
+    public class IntList
     {
 
         public List<int> list = new List<int>();
     }
 
     [System.Serializable]
-    public class List2
+    public class RendererList
     {
 
         public List<Renderer> list = new List<Renderer>();
     }
 
     [System.Serializable]
-    public class List3
+    public class GameObjectList
     {
 
         public List<GameObject> list = new List<GameObject>();
