@@ -1,4 +1,4 @@
-// Jobs 7-17 and 20: the level scene driven by command scripts, and the game rules they rest on.
+// The level scene driven by command scripts, and the game rules they rest on.
 using System;
 using System.Linq;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Jobs 2-6: the main menu's level pages, garage, trophies, settings, Home and Exit, and the rules they rest on.
+// The main menu's level pages, garage, trophies, settings, Home and Exit, and the rules they rest on.
 using System.Linq;
 using Xunit;
 

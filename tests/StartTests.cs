@@ -1,4 +1,4 @@
-// Job 1: the splash fades its light in and loads the main menu behind the loading screen.
+// The splash fades its light in and loads the main menu behind the loading screen.
 using Xunit;
 
 public class StartTests

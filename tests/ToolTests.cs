@@ -1,4 +1,4 @@
-// Jobs 18, 19, 21-23: the Showcase, TestTrack and Editor scenes, and the rules they rest on (plane mesh, font, text, sprite, transitions).
+// The Showcase, TestTrack and Editor scenes, and the rules they rest on (plane mesh, font, text, sprite, transitions).
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
