@@ -12,7 +12,7 @@ public class FlipCamera : MonoBehaviour
         // so backface culling is inverted for this camera's render only.
         camera.projectionMatrix *= 
             Matrix4x4.TRS( 
-                new Vector3(0, 0,0), 
+                Vector3.zero, 
                 Quaternion.identity, 
                 new Vector3(-1,1,1));
     }

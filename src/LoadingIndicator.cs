@@ -18,6 +18,6 @@ public class LoadingIndicator : MonoBehaviour {
 		if(Time.unscaledDeltaTime > 0.1f) return;
 		// 120 degrees per second, negated to turn clockwise around z.
 		Rotation += Time.unscaledDeltaTime *120;
-		transform.localRotation = Quaternion.AngleAxis(-Rotation, new Vector3(0,0,1));
+		transform.localRotation = Quaternion.AngleAxis(-Rotation, Vector3.forward);
 	}
 }

@@ -20,7 +20,7 @@ public class Showcase_Cycler : MonoBehaviour {
 	void Start () {
 		// Bus 0 starts shown at the origin; the others are assumed to be placed elsewhere in the
 		// scene.
-		Busses[0].transform.position = new Vector3(0,0,0);
+		Busses[0].transform.position = Vector3.zero;
 	}
 
 	protected GUIStyle labelStyle;
@@ -82,7 +82,7 @@ public class Showcase_Cycler : MonoBehaviour {
 			{
 				currentBus--;
 			}
-			Busses[currentBus].transform.position = new Vector3(0,0,0);
+			Busses[currentBus].transform.position = Vector3.zero;
 		}
 		if(Input.GetKeyDown(KeyCode.RightArrow))
 		{
@@ -95,7 +95,7 @@ public class Showcase_Cycler : MonoBehaviour {
 			{
 				currentBus++;
 			}
-			Busses[currentBus].transform.position = new Vector3(0,0,0);
+			Busses[currentBus].transform.position = Vector3.zero;
 		}
 
 		Quaternion rotation = Quaternion.AngleAxis(lightRotation, new Vector3(0,1,0));
