@@ -26,7 +26,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job07_SelectedBusMappingTutorialAndCountdown()
+	public void SelectedBusMappingTutorialAndCountdown()
 	{
 		string o = Run("Level01", "wait 0.1\ncount StickSteerTutorial\nshow\ntap LeftArrow\nshow\nwait 6.4\nshow\nwait 1\nshow\nwait 1\nshow\ncount Bus0\ncount Bus1\nget Bus1/BusModel MeshRenderer.sharedMaterial\n", "string SelectedBus 1_1\n");
 		Assert.Contains("StickSteerTutorial 1", o);
@@ -36,7 +36,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job08_MappedKeysDriveTheBusAndTheHudShowsIt()
+	public void MappedKeysDriveTheBusAndTheHudShowsIt()
 	{
 		string o = Run("Level01", Map + Go + "key UpArrow down\nwheels on 300\nwait 0.3\nget Bus0 Bus.Gear\nget Bus0 Bus.EngineRPM\nget Pivot_RL WheelCollider.motorTorque\nget \"Engine sound 1\" AudioSource.volume\nshow\nkey UpArrow up\nkey LeftArrow down\nwait 0.1\nget Pivot_FL WheelCollider.steerAngle\nwheels off\nwait 0.5\nwheels on 0\nwait 0.1\nget MainGame MainGame.Jumps\nwheels on -300\nwait 1\nget MainGame MainGame.Miles\n");
 		Assert.Contains("Bus0 Bus.Gear = 1\nBus0 Bus.EngineRPM = 4400\nPivot_RL WheelCollider.motorTorque = 440", o);
@@ -53,7 +53,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job09_ParkingEndsTheLevelAndNextLoadsLevel02()
+	public void ParkingEndsTheLevelAndNextLoadsLevel02()
 	{
 		string o = Run("Level01", Go + Park() + "wait 6\nshow\nclick NextButton\nwait 3\n", NoFast);
 		Assert.Contains("text GUI/EndScreen/Dollar \"2.6", o);
@@ -65,7 +65,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job10_TimeOrHealthRunningOutEndsWithoutStars()
+	public void TimeOrHealthRunningOutEndsWithoutStars()
 	{
 		string o = Run("Level01", "wait 70\nwait 5\nshow\nclick NextButton\nwait 2\n");
 		Assert.Contains("text GUI/EndScreen/Dollar \"0\"\ntext GUI/EndScreen/Time \"--:--\"\ntext GUI/EndScreen/NextButton/NextButtonLocked/StarsNeeded \"1\"", o);
@@ -77,7 +77,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job11_DollarTrophyAndReverseHint()
+	public void DollarTrophyAndReverseHint()
 	{
 		string o = Run("Level02", Go + "trigger enter Dollar Pivot_FL\nwait 0.6\nshow\nget MainGame MainGame.CollectedMoney\ncount Dollar\ntrigger enter Trophy Pivot_FL\nwait 0.3\nshow\ntrigger enter ReverseHint Front\nwait 0.1\nshow\n");
 		Assert.Contains("text GUI/CollectedDollars \"+200$\"", o);
@@ -88,7 +88,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job12_PauseMenuResumesOpensSettingsRestartsAndExits()
+	public void PauseMenuResumesOpensSettingsRestartsAndExits()
 	{
 		string o = Run("Level01", Go + "click PauseButton\nwait 1\nget GUI IngameMenu.Paused\nget MainGame MainGame.TimeLeft\nwait 1\nget MainGame MainGame.TimeLeft\nclick PlayButton\nwait 1\nget GUI IngameMenu.Paused\nclick PauseButton\nwait 1\nclick SettingsButton\nwait 1\nclick SoundButton\nwait 1\ncount SoundSlider\nclick ControllerButton\nwait 1\ncount CheckBox2\nclick ExitButton\nwait 1\nclick RestartButton\nwait 2\nget GUI/HUD/Time BitmapText.FreeMeshes.Count\n");
 		Assert.Contains("IngameMenu.Paused = True", o);
@@ -103,7 +103,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job13_ParkingEarnsTheTimesParkedMedal()
+	public void ParkingEarnsTheTimesParkedMedal()
 	{
 		string o = Run("Level01", Go + Park() + "wait 2\nshow\n", NoFast + "float Progress_TimesParked 9\n");
 		Assert.Contains("text GUI/Medal/Title \"Accomplishment\"\ntext GUI/Medal/Description \"Park 10 times\"\ntext GUI/Medal/Money \"1.000\"", o);
@@ -114,7 +114,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job14_RestartGoesThroughTheLoadingScreenAndTheAd()
+	public void RestartGoesThroughTheLoadingScreenAndTheAd()
 	{
 		string o = Run("Level01", Go + "set MainGame MainGame.Health 0\nwait 5\nclick RestartButton\nwait 0.5\ncount LoadingScreen\nwait 1\ncount LoadingScreen\nwait 1.5\nwait 1.5\ncount LoadingScreen\n");
 		Assert.Contains("reason=successRestartLevel\nsound: Click\nLoadingScreen 1\nad: interstitial shown\nLoadingScreen 1\nscene: Level01", o);
@@ -122,7 +122,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job15_AnalyticsCarryLevelEndAndMedalValues()
+	public void AnalyticsCarryLevelEndAndMedalValues()
 	{
 		string o = Run("Level01", Go + "set MainGame MainGame.Health 50\nset MainGame MainGame.TimeLeft 0.2\nwait 10\nclick MenuButton\nwait 3\n", "float Progress_Damage 990\n");
 		Assert.Contains("analytics: Achievement name=Damage; level=1", o);
@@ -131,7 +131,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job16_SlowFramesLowerTheQualityStepByStep()
+	public void SlowFramesLowerTheQualityStepByStep()
 	{
 		string o = Run("Level01", Go + "fps 5\nwait 8\nget QualityManager QualityManager.currentQuality\nget Ground MeshRenderer.sharedMaterials\ncount Trees\ncount Grass\nset QualityManager QualityManager.currentQuality 5\nwait 8\nget ParkedBus MeshRenderer.sharedMaterial\n");
 		Assert.Contains("log: Increase\nQualityManager QualityManager.currentQuality = 1\nGround MeshRenderer.sharedMaterials = [Asphalt (Material), TerrainMedium (Material)]\nTrees 0\nGrass 1", o);
@@ -140,7 +140,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job17_TrafficCarDrivesItsLineAndTumblesWhenHit()
+	public void TrafficCarDrivesItsLineAndTumblesWhenHit()
 	{
 		string o = Run("Level01", Go + "where TrafficCar\nwait 1\nwhere TrafficCar\ncollide TrafficCar Front\nget TrafficCar Rigidbody.isKinematic\n");
 		Assert.Contains("TrafficCar position (-18.7, 0.8, 70.0)", o);
@@ -151,7 +151,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job20_StickFollowsTheFingerAndReturns()
+	public void StickFollowsTheFingerAndReturns()
 	{
 		string o = Run("Level01", Go + "finger 0 Controller\nwait 0.1\nfinger 0 Controller 60 0\nwait 0.1\nget Controller Controller.HorizontalAxis\nwhere Controller/Thumb\nlift 0\nwait 0.5\nget Controller Controller.HorizontalAxis\nwhere Controller/Thumb\n");
 		Assert.Contains("HorizontalAxis = 1\nController/Thumb position (982.1, -9.2, 28.0)", o);
